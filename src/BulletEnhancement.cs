@@ -127,7 +127,7 @@ public class BulletEnhancement : InstantEnhancement
     {
         m_master.SetWeaponType(WeaponType);
 
-        if (WeaponType == Player.EWeaponType.Launcher)
+        if (WeaponType == Player.EWeaponType.Bullet)
         {
             m_master.SetBulletPrefabName(BulletPrefabName);
         }

@@ -52,8 +52,8 @@ public class BulletsExplosion : Explosion
         float angleBetween = 360f / config.BulletsCount;
         for (int i = 0; i < config.BulletsCount; i++)
         {
-            // Weapon types other than launcher and laser spawn nothing.
-            if(config.WeaponType==Player.EWeaponType.Launcher)
+            // Weapon types other than bullet and laser spawn nothing.
+            if(config.WeaponType==Player.EWeaponType.Bullet)
             {
                 Bullet bullet = CreateABullet(config, angle + i * angleBetween);
             }

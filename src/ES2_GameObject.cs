@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.ComponentModel;
 
 using System.Collections.Generic;
 

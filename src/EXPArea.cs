@@ -1,14 +1,5 @@
 #pragma warning disable 109
 using DG.Tweening;
-using DG.Tweening.Plugins.Options;
-using E_ClockMgr;
-using E_DialogMgr;
-using E_EventMgr;
-using E_ResLoader;
-using E_UIMgr;
-using E_XMLParser;
-using ExtendList;
-using ExtendListOfGameObject;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -117,7 +108,7 @@ public class EXPArea : PanelAreaBase
         }
         else
         {
-            go = Instantiate(m_floatingTextPrototype, m_floatingEXPTextContent);
+            go = GameObject.Instantiate(m_floatingTextPrototype, m_floatingEXPTextContent);
 
         }
         go.gameObject.TrySetActive(true);

@@ -31,4 +31,30 @@ public class GameSaveData
 
     public string SelectedWeapon;
     public int RespawnLimit;
+
+    /// <summary>
+    /// Defaults for a new save.
+    /// </summary>
+    public GameSaveData()
+    {
+        Money = 600;
+        AllMoney = 10000;
+        IsFirstEnterGame = true;
+        EnhancementsList = new List<EnhancementSave>();
+        EnhancementLevelDict = new Dictionary<int, int>();
+        PossessWeaponEnhancementList = new List<string>() { "NormalBullet" };
+        SelectedWeapon = "NormalBullet";
+        RespawnLimit = 9999;
+        // Levels for enhancement indices 0 to 8, except index 3.
+        if (EnhancementLevelDict.Count == 0)
+        {
+            for (int i = 0; i < 9; i++)
+            {
+                if (i != 3)
+                {
+                    EnhancementLevelDict.Add(i, 0);
+                }
+            }
+        }
+    }
 }

@@ -166,8 +166,8 @@ public class Launcher : MonoBehaviour
 
     virtual public void ReadyLaunch(Player.EWeaponType weaponType, string weaponName)
     {
-        // Missiles go through the bullet path, everything else through the laser path.
-        if(weaponType == Player.EWeaponType.Missile)
+        // Bullets go through the bullet path, everything else through the laser path.
+        if(weaponType == Player.EWeaponType.Bullet)
         {
             Launch(weaponName);
         }

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using TMPro;
-using EnhancementSettingConfig;
+using static EnhancementSettingConfig;
 
 /// <summary>
 /// 升级商店区域

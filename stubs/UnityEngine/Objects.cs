@@ -1,0 +1,227 @@
+// Stand-in for Unity's object model: Object, GameObject, Component, Behaviour and MonoBehaviour, with the lifecycle calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 52, HideAndDontSave = 61 }
+    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
+
+    public partial class Object
+    {
+        internal bool m_destroyed;
+        private string m_name = "";
+        public virtual string name { get => m_name; set => m_name = value; }
+        public HideFlags hideFlags;
+
+        public static bool operator ==(Object a, Object b)
+        {
+            bool an = (object)a == null || a.m_destroyed, bn = (object)b == null || b.m_destroyed;
+            if (an || bn) return an && bn;
+            return ReferenceEquals(a, b);
+        }
+        public static bool operator !=(Object a, Object b) => !(a == b);
+        public static implicit operator bool(Object o) => o != null;
+        public override bool Equals(object o) => o is Object other ? this == other : o == null && m_destroyed;
+        public override int GetHashCode() => base.GetHashCode();
+        public int GetInstanceID() => base.GetHashCode();
+        public override string ToString() => name + " (" + GetType().Name + ")";
+
+        public static void Destroy(Object obj) { if (obj != null) World.Destroy(obj); }
+        public static void Destroy(Object obj, float t)
+        {
+            if (t <= 0) Destroy(obj);
+            else World.DestroyLater(obj, t);
+        }
+        public static void DestroyImmediate(Object obj) { Destroy(obj); }
+        public static void DontDestroyOnLoad(Object obj) { }
+
+        public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original, null, false, Vector3.zero, Quaternion.identity);
+        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Cloner.Clone(original, parent, false, Vector3.zero, Quaternion.identity);
+        public static T Instantiate<T>(T original, Vector3 pos, Quaternion rot) where T : Object => (T)Cloner.Clone(original, null, true, pos, rot);
+        public static T Instantiate<T>(T original, Vector3 pos, Quaternion rot, Transform parent) where T : Object => (T)Cloner.Clone(original, parent, true, pos, rot);
+        public static Object Instantiate(Object original) => Cloner.Clone(original, null, false, Vector3.zero, Quaternion.identity);
+
+        public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
+        public static T[] FindObjectsOfType<T>() where T : Object =>
+            World.Objects.Where(g => g.activeInHierarchy).SelectMany(g => g.m_components).OfType<T>().ToArray();
+    }
+
+    public partial class GameObject : Object
+    {
+        internal readonly List<Component> m_components = new List<Component>();
+        internal bool m_activeSelf = true;
+        public int layer;
+        public string tag = "Untagged";
+
+        public GameObject() : this("New Game Object") { }
+        public GameObject(string name, params Type[] components)
+        {
+            this.name = name;
+            World.Objects.Add(this);
+            AddInternal(new Transform());
+            foreach (Type t in components) AddComponent(t);
+        }
+        internal GameObject(string name, Transform transform)
+        {
+            this.name = name;
+            World.Objects.Add(this);
+            AddInternal(transform);
+        }
+
+        public Transform transform => (Transform)m_components[0];
+        public GameObject gameObject => this;
+        public bool activeSelf => m_activeSelf;
+        public bool activeInHierarchy => !m_destroyed && m_activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
+        public bool CompareTag(string t) => tag == t;
+
+        public void SetActive(bool value)
+        {
+            if (m_activeSelf == value || m_destroyed) return;
+            bool was = activeInHierarchy;
+            m_activeSelf = value;
+            if (!was && activeInHierarchy) World.Activate(this);
+            else if (was && !activeInHierarchy) World.Deactivate(this);
+        }
+
+        private void AddInternal(Component c)
+        {
+            c.gameObject = this;
+            c.name = name;
+            m_components.Add(c);
+        }
+
+        public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
+        public Component AddComponent(Type type)
+        {
+            if (type == typeof(RectTransform) && !(transform is RectTransform))
+            {
+                // Unity swaps the Transform for a RectTransform in place.
+                Transform old = transform;
+                RectTransform rt = new RectTransform();
+                rt.gameObject = this;
+                rt.CopyFrom(old);
+                m_components[0] = rt;
+                return rt;
+            }
+            Component c = (Component)Activator.CreateInstance(type, true);
+            AddInternal(c);
+            foreach (object attr in type.GetCustomAttributes(typeof(RequireComponent), true))
+                foreach (Type req in ((RequireComponent)attr).Types)
+                    if (req != null && GetComponent(req) == null) AddComponent(req);
+            if (activeInHierarchy) World.Wake(c);
+            return c;
+        }
+
+        public Component GetComponent(Type t) => m_components.FirstOrDefault(c => !c.m_destroyed && t.IsInstanceOfType(c));
+        public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
+        public T[] GetComponents<T>() => m_components.Where(c => !c.m_destroyed).OfType<T>().ToArray();
+        public Component[] GetComponents(Type t) => m_components.Where(c => !c.m_destroyed && t.IsInstanceOfType(c)).ToArray();
+        public T GetComponentInChildren<T>(bool includeInactive = false) => transform.GetComponentInChildren<T>(includeInactive);
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => transform.GetComponentsInChildren<T>(includeInactive);
+        public T GetComponentInParent<T>() => transform.GetComponentInParent<T>();
+
+        public void SendMessage(string method, object arg = null, SendMessageOptions opt = SendMessageOptions.RequireReceiver)
+        {
+            foreach (Component c in m_components.ToArray())
+                if (c is MonoBehaviour mb && !c.m_destroyed) Messenger.Call(mb, method, arg);
+        }
+        public void SendMessage(string method, SendMessageOptions opt) => SendMessage(method, null, opt);
+        public void BroadcastMessage(string method, object arg = null, SendMessageOptions opt = SendMessageOptions.RequireReceiver)
+        {
+            if (!activeInHierarchy) return;
+            SendMessage(method, arg, opt);
+            foreach (Transform child in transform.Children.ToArray())
+                child.gameObject.BroadcastMessage(method, arg, opt);
+        }
+        public void BroadcastMessage(string method, SendMessageOptions opt) => BroadcastMessage(method, null, opt);
+
+        public static GameObject Find(string path)
+        {
+            string[] parts = path.TrimStart('/').Split(new[] { '/' }, 2);
+            foreach (GameObject g in World.Objects.ToArray())
+                if (!g.m_destroyed && g.transform.parent == null && g.name == parts[0] && g.activeInHierarchy)
+                {
+                    if (parts.Length == 1) return g;
+                    Transform t = g.transform.Find(parts[1]);
+                    if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
+                }
+            return null;
+        }
+        public static GameObject FindWithTag(string tag) => World.Objects.FirstOrDefault(g => !g.m_destroyed && g.activeInHierarchy && g.tag == tag);
+        public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
+    }
+
+    public partial class Component : Object
+    {
+        public GameObject gameObject { get; internal set; }
+        public Transform transform => gameObject.transform;
+        public string tag { get => gameObject.tag; set => gameObject.tag = value; }
+        public override string name { get => gameObject != null ? gameObject.name : base.name; set { if (gameObject != null) gameObject.name = value; else base.name = value; } }
+        public bool CompareTag(string t) => gameObject.tag == t;
+        public Component GetComponent(Type t) => gameObject.GetComponent(t);
+        public T GetComponent<T>() => gameObject.GetComponent<T>();
+        public T[] GetComponents<T>() => gameObject.GetComponents<T>();
+        public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
+        public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
+        public void SendMessage(string m, object arg = null, SendMessageOptions o = SendMessageOptions.RequireReceiver) => gameObject.SendMessage(m, arg, o);
+        public void BroadcastMessage(string m, object arg = null, SendMessageOptions o = SendMessageOptions.RequireReceiver) => gameObject.BroadcastMessage(m, arg, o);
+        public void BroadcastMessage(string m, SendMessageOptions o) => gameObject.BroadcastMessage(m, null, o);
+    }
+
+    public partial class Behaviour : Component
+    {
+        private bool m_enabled = true;
+        public bool enabled
+        {
+            get => m_enabled;
+            set
+            {
+                if (m_enabled == value) return;
+                m_enabled = value;
+                if (this is MonoBehaviour mb && gameObject != null && gameObject.activeInHierarchy && mb.m_awoken)
+                    Messenger.Call(mb, value ? "OnEnable" : "OnDisable", null);
+            }
+        }
+        public bool isActiveAndEnabled => !m_destroyed && m_enabled && gameObject != null && gameObject.activeInHierarchy;
+    }
+
+    public partial class MonoBehaviour : Behaviour
+    {
+        internal bool m_awoken, m_started;
+
+        public Coroutine StartCoroutine(IEnumerator routine) => Coroutines.Start(this, routine);
+        public Coroutine StartCoroutine(string method) => Coroutines.Start(this, (IEnumerator)Messenger.Call(this, method, null));
+        public void StopCoroutine(Coroutine c) { if (c != null) c.Stop(); }
+        public void StopCoroutine(IEnumerator routine) => Coroutines.Stop(this, routine);
+        public void StopAllCoroutines() => Coroutines.StopAll(this);
+        public void Invoke(string method, float delay) => StartCoroutine(Coroutines.Delayed(this, method, delay, -1));
+        public void InvokeRepeating(string method, float delay, float rate) => StartCoroutine(Coroutines.Delayed(this, method, delay, rate));
+        public void CancelInvoke() => Coroutines.StopAll(this);
+        public static void print(object message) => Debug.Log(message);
+    }
+
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+    public class RequireComponent : Attribute
+    {
+        public Type[] Types;
+        public RequireComponent(Type t) { Types = new[] { t }; }
+        public RequireComponent(Type t, Type t2) { Types = new[] { t, t2 }; }
+        public RequireComponent(Type t, Type t2, Type t3) { Types = new[] { t, t2, t3 }; }
+    }
+    [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
+    [AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
+    [AttributeUsage(AttributeTargets.Field)] public class HeaderAttribute : Attribute { public HeaderAttribute(string h) { } }
+    [AttributeUsage(AttributeTargets.Field)] public class TooltipAttribute : Attribute { public TooltipAttribute(string h) { } }
+    [AttributeUsage(AttributeTargets.Field)] public class RangeAttribute : Attribute { public RangeAttribute(float a, float b) { } }
+    [AttributeUsage(AttributeTargets.Field)] public class SpaceAttribute : Attribute { public SpaceAttribute(float h = 8) { } }
+    [AttributeUsage(AttributeTargets.Field)] public class TextAreaAttribute : Attribute { public TextAreaAttribute(int a = 3, int b = 3) { } }
+    [AttributeUsage(AttributeTargets.Class)] public class DisallowMultipleComponent : Attribute { }
+    [AttributeUsage(AttributeTargets.Class)] public class ExecuteInEditMode : Attribute { }
+    [AttributeUsage(AttributeTargets.Class)] public class AddComponentMenu : Attribute { public AddComponentMenu(string m) { } }
+    [AttributeUsage(AttributeTargets.Class)] public class CreateAssetMenuAttribute : Attribute { public string fileName, menuName; }
+    [AttributeUsage(AttributeTargets.Method)] public class ContextMenu : Attribute { public ContextMenu(string m) { } }
+}
