@@ -110,7 +110,7 @@ namespace UnityEngine
             AddInternal(c);
             foreach (object attr in type.GetCustomAttributes(typeof(RequireComponent), true))
                 foreach (Type req in ((RequireComponent)attr).Types)
-                    if (req != null && GetComponent(req) == null) AddComponent(req);
+                    if (req != null && !req.IsAbstract && GetComponent(req) == null) AddComponent(req);
             if (activeInHierarchy) World.Wake(c);
             return c;
         }
