@@ -44,6 +44,8 @@ public static partial class SceneBuilder
             UI(mode, "btnContent/" + btn, image, button);
             UI(mode, "btnContent/" + btn + "/text", text);
         }
+        // Story always starts from the first stage, so its label is fixed in the scene.
+        mode.Find("btnContent/storyBtn/text").GetComponent<TextMeshProUGUI>().text = "New Journey";
         UI(mode, "btnContent/mallBtn", image, button);
         UI(mode, "btnWeapon", image, button);
         UI(mode, "highest/score", text);
@@ -78,10 +80,8 @@ public static partial class SceneBuilder
         UI(mode, "zhuanchangMask", image, animator).SetActive(false);
 
         Transform clear = Area(stage, "Clear");
-        foreach (string field in new[] { "score", "highestScore" })
-        {
-            UI(clear, "bg/" + field, text);
-        }
+        UI(clear, "bg/score", text);
+        UI(clear, "bg/highestScore", text);
         UI(clear, "bg/money", text, typeof(ContentSizeFitter));
         UI(clear, "bg/titleImage", image);
         UI(clear, "bg/coinSparkle", typeof(ParticleSystem));
@@ -115,10 +115,9 @@ public static partial class SceneBuilder
         {
             buy.ButtonSprite.Add(new ButtonSpritePair { Key = key, Value = Art("btn_" + key) });
         }
-        foreach (string label in new[] { "moneyText", "useText", "selectedText" })
-        {
-            UI(buy.transform, label, text);
-        }
+        UI(buy.transform, "moneyText", text);
+        UI(buy.transform, "useText", text).GetComponent<TextMeshProUGUI>().text = "Equip";
+        UI(buy.transform, "selectedText", text).GetComponent<TextMeshProUGUI>().text = "Equipped";
 
         Transform ad = MakeUI("AdUI", canvas.transform, typeof(AdUI)).transform;
         UI(ad, "sureBtn", image, button);
