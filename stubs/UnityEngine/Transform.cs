@@ -126,19 +126,19 @@ namespace UnityEngine
         public void LookAt(Vector3 target) => rotation = Quaternion.LookRotation(target - position);
         public bool IsChildOf(Transform p) => this == p || (m_parent != null && m_parent.IsChildOf(p));
 
-        public T GetComponentInChildren<T>(bool includeInactive)
+        internal T ChildComponent<T>(bool includeInactive)
         {
             if (!includeInactive && !gameObject.activeInHierarchy) return default;
             T c = gameObject.GetComponent<T>();
             if (c != null) return c;
             foreach (Transform t in Children)
             {
-                c = t.GetComponentInChildren<T>(includeInactive);
+                c = t.ChildComponent<T>(includeInactive);
                 if (c != null) return c;
             }
             return default;
         }
-        public T[] GetComponentsInChildren<T>(bool includeInactive)
+        internal T[] ChildComponents<T>(bool includeInactive)
         {
             List<T> list = new List<T>();
             Collect(list, includeInactive);
@@ -150,7 +150,7 @@ namespace UnityEngine
             list.AddRange(gameObject.GetComponents<T>());
             foreach (Transform t in Children) t.Collect(list, includeInactive);
         }
-        public T GetComponentInParent<T>()
+        internal T ParentComponent<T>()
         {
             for (Transform t = this; t != null; t = t.m_parent)
             {
