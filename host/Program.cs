@@ -128,6 +128,7 @@ public static class Host
                 foreach (Transform t in root.GetComponentsInChildren<Transform>())
                 {
                     string p = PathOf(t);
+                    if (t.localRotation != Quaternion.identity) sb.AppendLine($"rotation {p} {t.localEulerAngles}");
                     foreach (Component c in t.GetComponents<Component>())
                     {
                         if (c is TMP_Text tmp) sb.AppendLine($"text {p} = \"{tmp.text}\"");
