@@ -80,8 +80,9 @@ public static partial class SceneBuilder
         UI(mode, "zhuanchangMask", image, animator).SetActive(false);
 
         Transform clear = Area(stage, "Clear");
-        UI(clear, "bg/score", text);
-        UI(clear, "bg/highestScore", text);
+        // StageClearArea finds these two but never writes them (the summary shows only money): kept hidden.
+        UI(clear, "bg/score", text).SetActive(false);
+        UI(clear, "bg/highestScore", text).SetActive(false);
         UI(clear, "bg/money", text, typeof(ContentSizeFitter));
         UI(clear, "bg/titleImage", image);
         UI(clear, "bg/coinSparkle", typeof(ParticleSystem));
