@@ -267,12 +267,14 @@ public static partial class SceneBuilder
         EnhancementSettingConfig setting = new EnhancementSettingConfig
         {
             WeaponEnhancementConfig = new List<WeaponEnhancementConfig>(),
-            // Cost = ceil((BasePrice + PricePerLevel x level) x (1 + factor x level)): 300, 440, ...
+            // Cost = ceil((BasePrice + PricePerLevel x level) x (1 + factor x level)); a factor of
+            // 1/8 is exact in float, so GetCost gives the exact prices: Damage 300, 450, 625...,
+            // Clip Size 200, 310, 438..., Shield 400, 585, 800...
             EnhancementPriceSetting = new List<EnhancementPriceSetting>
             {
-                new EnhancementPriceSetting { EnhancementType = EnhancementSettingConfig.EEnhancementType.UpgradeDamage, BasePrice = 300, PricePerLevel = 100, PriceMultiFactorPerLevel = 0.1f },
-                new EnhancementPriceSetting { EnhancementType = EnhancementSettingConfig.EEnhancementType.UpgradeClipSize, BasePrice = 200, PricePerLevel = 80, PriceMultiFactorPerLevel = 0.1f },
-                new EnhancementPriceSetting { EnhancementType = EnhancementSettingConfig.EEnhancementType.UpgradeShield, BasePrice = 400, PricePerLevel = 120, PriceMultiFactorPerLevel = 0.1f },
+                new EnhancementPriceSetting { EnhancementType = EnhancementSettingConfig.EEnhancementType.UpgradeDamage, BasePrice = 300, PricePerLevel = 100, PriceMultiFactorPerLevel = 0.125f },
+                new EnhancementPriceSetting { EnhancementType = EnhancementSettingConfig.EEnhancementType.UpgradeClipSize, BasePrice = 200, PricePerLevel = 75, PriceMultiFactorPerLevel = 0.125f },
+                new EnhancementPriceSetting { EnhancementType = EnhancementSettingConfig.EEnhancementType.UpgradeShield, BasePrice = 400, PricePerLevel = 120, PriceMultiFactorPerLevel = 0.125f },
             },
             // Every fifth level of an upgrade also raises its linked enhancement.
             ExtraUpgradeLevel = 5,

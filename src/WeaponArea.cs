@@ -250,10 +250,10 @@ public class WeaponArea : PanelAreaBase
             MainScene.Instance.EnhancementSetting.ClearEnhancementByType(GetCurrentEnhancement.GetEnhancementType());
             //获得强化
             MainScene.Instance.EnhancementSetting.GainEnhancement(GetCurrentEnhancement);
-            // Re-read after GainEnhancement, which may have written the save itself.
-            data = PlayerSave.Instance.GetGameSaveData();
-
             DepotManager.Instance.ReduceMoney(GetWeaponPrice(GetCurrentEnhancement.BulletPrefabName));
+            // Re-read after GainEnhancement and ReduceMoney, which write the save themselves, so
+            // the write below keeps the price paid.
+            data = PlayerSave.Instance.GetGameSaveData();
             data.PossessWeaponEnhancementList.Add(GetCurrentEnhancement.BulletPrefabName);
             data.SelectedWeapon = GetCurrentEnhancement.BulletPrefabName;
             PlayerSave.Instance.SetGameData(data);
