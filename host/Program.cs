@@ -143,7 +143,12 @@ public static class Host
                 foreach (Transform layer in root.transform)
                     foreach (Transform t in layer)
                         if (t.gameObject.activeInHierarchy)
+                        {
                             sb.AppendLine($"{layer.name} {t.name} at {t.position} rot {t.eulerAngles.z:F0}");
+                            foreach (Transform part in t)
+                                if (part.gameObject.activeSelf && part.localRotation != Quaternion.identity)
+                                    sb.AppendLine($"  part {t.name}/{part.name} rot {part.localEulerAngles.z:F0}");
+                        }
         }
         return sb.ToString();
     }

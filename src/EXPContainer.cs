@@ -33,6 +33,7 @@ public class EXPContainer : MonoBehaviour
             float deltaEXP = value - m_exp;
             m_exp = value;
             EventOnEXPChanged.Invoke(this, deltaEXP);
+            CheckLevel();
         }
     }
     public int KillStack
@@ -100,6 +101,7 @@ public class EXPContainer : MonoBehaviour
     {
         // m_level always ends one past the last index reached.
         m_level = levelIndex + 1;
+        EventOnLevelUP.Invoke(this, level, m_level);
         Singleton<EffectManager>.Instance.ShowEffect(LevelUPEffectPrefabName, transform.position, Quaternion.identity);
         // The coroutine stops if this object is disabled, so the second sound can be lost.
         StartCoroutine( PlayLevelUPSounds() );

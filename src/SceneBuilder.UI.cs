@@ -22,7 +22,7 @@ public static partial class SceneBuilder
         Transform exp = Area(stage, "EXP");
         UI(exp, "FloatingEXPTextContent/FloatingEXPText", text);
         UI(exp, "StackContent/StackText", text);
-        UI(exp, "LevelUPText", text);
+        UI(exp, "LevelUPText", text).GetComponent<TextMeshProUGUI>().text = "Level Up!";
 
         Transform progress = Area(stage, "Progress");
         Slider slider = UI(progress, "progress/progressSlider", typeof(Slider)).GetComponent<Slider>();
