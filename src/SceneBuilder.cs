@@ -56,6 +56,7 @@ public static partial class SceneBuilder
             AudioSource source = Make(player, audio.transform, typeof(AudioSource)).GetComponent<AudioSource>();
             source.clip = Clip(player);
             source.loop = player != "SoundPlayer";
+            source.playOnAwake = player != "SoundPlayer" && player != "MusicPlayer";
         }
         audio.GetComponent<AudioManager>().ManualVolumeList = new List<AudioSet>();
 

@@ -107,7 +107,12 @@ namespace UnityEngine
         {
             foreach (GameObject g in Subtree(root, true).ToList())
                 foreach (Component c in g.m_components.ToArray())
-                    if (g.activeInHierarchy) Wake(c);
+                {
+                    if (!g.activeInHierarchy) continue;
+                    Wake(c);
+                    if (c is AudioSource a && a.playOnAwake && a.clip != null && a.enabled) a.Play();
+                    if (c is ParticleSystem p && p.playOnAwake) p.Play();
+                }
         }
 
         public static void Deactivate(GameObject root)
