@@ -179,8 +179,8 @@ namespace ES3Types
 
         protected override object ReadObject<T>(ES3Reader reader)
         {
-            // Fields missing from the file keep C# defaults: 0, false, and null for the lists, the
-            // dictionary and SelectedWeapon.
+            // Fields missing from the file keep the new-save values GameSaveData's constructor
+            // gives them.
             var instance = new GameSaveData();
             ReadObject<T>(reader, instance);
             return instance;
