@@ -349,7 +349,7 @@ public class Player : MonoBehaviour
         if (IsAlive)
         {
             m_expContainer.AddKillStack(1);
-            float addedEXP = m_expContainer.AddEXP(enemy.EXPSetting.KillEXP, false);
+            float addedEXP = m_expContainer.AddEXP(enemy.EXPSetting.KillEXP, true);
             MainScene.Instance.UISetting.StageUI.AreaEXP.ShowFloatingEXPText(enemy.transform.position, addedEXP);
             m_launcher.GetClip.AddClip(enemy.KillAddClip);
         }

@@ -170,6 +170,7 @@ public class StagePlayTests
         Assert.Equal("+1", Text(w, "EXP/FloatingEXPTextContent/FloatingEXPText(Clone)"));
         Spawn("EnemyNormal", null, 8, 8).GetHPContainer.Kill();
         Assert.Equal(10, clip.CurrentClip); // KillAddClip does not overfill
+        Assert.Equal("3", Text(w, "Score/ScoreText")); // EXP times the kill stack: 1 + 1 x 2
 
         // The first LevelUpEXPList threshold is 5: one more round in the clip, and the text.
         exp.SetEXP(4);
