@@ -145,7 +145,6 @@ namespace UnityEngine
     /// <summary>Holds the state last played; no clip runs, so animation events come from the caller.</summary>
     public partial class Animator : Behaviour
     {
-        public float speed = 1;
         public string CurrentState { get; private set; }
         public void Play(string state) { CurrentState = state; }
         public void SetTrigger(string name) { CurrentState = name; }

@@ -334,12 +334,6 @@ namespace UnityEngine
         public WaitForSecondsRealtime(float seconds) { m_until = Time.unscaledTime + seconds; }
         public override bool keepWaiting => Time.unscaledTime < m_until - 1e-5f;
     }
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        private readonly Func<bool> m_predicate;
-        public WaitUntil(Func<bool> predicate) { m_predicate = predicate; }
-        public override bool keepWaiting => !m_predicate();
-    }
 
     public sealed class Coroutine : YieldInstruction
     {
@@ -412,16 +406,6 @@ namespace UnityEngine
         public static void StopAll(MonoBehaviour owner)
         {
             foreach (Coroutine c in All) if (ReferenceEquals(c.Owner, owner)) c.Done = true;
-        }
-
-        public static IEnumerator Delayed(MonoBehaviour owner, string method, float delay, float rate)
-        {
-            yield return new WaitForSeconds(delay);
-            do
-            {
-                Messenger.Call(owner, method, null);
-                if (rate >= 0) yield return new WaitForSeconds(rate);
-            } while (rate >= 0);
         }
     }
 }

@@ -35,8 +35,6 @@ namespace UnityEngine
             if (t <= 0) Destroy(obj);
             else World.DestroyLater(obj, t);
         }
-        public static void DestroyImmediate(Object obj) { Destroy(obj); }
-        public static void DontDestroyOnLoad(Object obj) { }
 
         public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original, null, false, Vector3.zero, Quaternion.identity);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Cloner.Clone(original, parent, false, Vector3.zero, Quaternion.identity);
@@ -44,7 +42,6 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Vector3 pos, Quaternion rot, Transform parent) where T : Object => (T)Cloner.Clone(original, parent, true, pos, rot);
         public static Object Instantiate(Object original) => Cloner.Clone(original, null, false, Vector3.zero, Quaternion.identity);
 
-        public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
         public static T[] FindObjectsOfType<T>() where T : Object =>
             World.Objects.Where(g => g.activeInHierarchy).SelectMany(g => g.m_components).OfType<T>().ToArray();
     }
@@ -138,20 +135,6 @@ namespace UnityEngine
         }
         public void BroadcastMessage(string method, SendMessageOptions opt) => BroadcastMessage(method, null, opt);
 
-        public static GameObject Find(string path)
-        {
-            string[] parts = path.TrimStart('/').Split(new[] { '/' }, 2);
-            foreach (GameObject g in World.Objects.ToArray())
-                if (!g.m_destroyed && g.transform.parent == null && g.name == parts[0] && g.activeInHierarchy)
-                {
-                    if (parts.Length == 1) return g;
-                    Transform t = g.transform.Find(parts[1]);
-                    if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
-                }
-            return null;
-        }
-        public static GameObject FindWithTag(string tag) => World.Objects.FirstOrDefault(g => !g.m_destroyed && g.activeInHierarchy && g.tag == tag);
-        public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
     }
 
     public partial class Component : Object
@@ -194,14 +177,9 @@ namespace UnityEngine
         internal bool m_awoken, m_started;
 
         public Coroutine StartCoroutine(IEnumerator routine) => Coroutines.Start(this, routine);
-        public Coroutine StartCoroutine(string method) => Coroutines.Start(this, (IEnumerator)Messenger.Call(this, method, null));
         public void StopCoroutine(Coroutine c) { if (c != null) c.Stop(); }
         public void StopCoroutine(IEnumerator routine) => Coroutines.Stop(this, routine);
         public void StopAllCoroutines() => Coroutines.StopAll(this);
-        public void Invoke(string method, float delay) => StartCoroutine(Coroutines.Delayed(this, method, delay, -1));
-        public void InvokeRepeating(string method, float delay, float rate) => StartCoroutine(Coroutines.Delayed(this, method, delay, rate));
-        public void CancelInvoke() => Coroutines.StopAll(this);
-        public static void print(object message) => Debug.Log(message);
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
@@ -213,15 +191,4 @@ namespace UnityEngine
         public RequireComponent(Type t, Type t2, Type t3) { Types = new[] { t, t2, t3 }; }
     }
     [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public class HeaderAttribute : Attribute { public HeaderAttribute(string h) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class TooltipAttribute : Attribute { public TooltipAttribute(string h) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class RangeAttribute : Attribute { public RangeAttribute(float a, float b) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class SpaceAttribute : Attribute { public SpaceAttribute(float h = 8) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class TextAreaAttribute : Attribute { public TextAreaAttribute(int a = 3, int b = 3) { } }
-    [AttributeUsage(AttributeTargets.Class)] public class DisallowMultipleComponent : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public class ExecuteInEditMode : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public class AddComponentMenu : Attribute { public AddComponentMenu(string m) { } }
-    [AttributeUsage(AttributeTargets.Class)] public class CreateAssetMenuAttribute : Attribute { public string fileName, menuName; }
-    [AttributeUsage(AttributeTargets.Method)] public class ContextMenu : Attribute { public ContextMenu(string m) { } }
 }

@@ -67,10 +67,8 @@ namespace UnityEngine
             if (!pressed && s_held.Remove(code)) s_up.Add(code);
         }
 
-        public static bool GetMouseButton(int b) => s_held.Contains(b + 1000);
         public static bool GetMouseButtonDown(int b) => s_down.Contains(b + 1000);
         public static bool GetMouseButtonUp(int b) => s_up.Contains(b + 1000);
-        public static bool GetKey(KeyCode k) => s_held.Contains((int)k);
         public static bool GetKeyDown(KeyCode k) => s_down.Contains((int)k);
         public static bool GetKeyUp(KeyCode k) => s_up.Contains((int)k);
 
@@ -92,7 +90,6 @@ namespace UnityEngine
     {
         public float orthographicSize = 5;
         public bool orthographic = true;
-        public float depth;
         public Color backgroundColor;
         public int cullingMask = -1;
 

@@ -122,7 +122,6 @@ namespace UnityEngine
             position = point + q * (position - point);
             rotation = q * rotation;
         }
-        public void Translate(Vector3 d, Space space = Space.Self) => position += space == Space.Self ? TransformDirection(d) : d;
         public void LookAt(Vector3 target) => rotation = Quaternion.LookRotation(target - position);
         public bool IsChildOf(Transform p) => this == p || (m_parent != null && m_parent.IsChildOf(p));
 
