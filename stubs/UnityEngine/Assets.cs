@@ -117,13 +117,35 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>Lays a point each frame its object has moved and drops the points older than time.</summary>
     public partial class TrailRenderer : Renderer
     {
+        private static readonly List<TrailRenderer> s_trails = new List<TrailRenderer>();
         public float time = 5;
         public bool emitting = true;
-        /// <summary>The points laid so far; a pooled trail clears them when reused.</summary>
-        public int positionCount { get; private set; }
-        public void Clear() { positionCount = 0; }
+        private readonly List<KeyValuePair<Vector3, float>> m_points = new List<KeyValuePair<Vector3, float>>();
+
+        static TrailRenderer()
+        {
+            PlayerLoopHooks.AfterUpdate += () =>
+            {
+                s_trails.RemoveAll(t => t == null);
+                foreach (TrailRenderer t in s_trails) t.Lay();
+            };
+            PlayerLoopHooks.Reset += s_trails.Clear;
+        }
+        public TrailRenderer() { s_trails.Add(this); }
+
+        public int positionCount => m_points.Count;
+        public void Clear() { m_points.Clear(); }
+
+        private void Lay()
+        {
+            m_points.RemoveAll(p => p.Value < Time.time - time);
+            Vector3 here = transform.position;
+            if (enabled && emitting && gameObject.activeInHierarchy && (m_points.Count == 0 || m_points[m_points.Count - 1].Key != here))
+                m_points.Add(new KeyValuePair<Vector3, float>(here, Time.time));
+        }
     }
 
     public partial class SpriteRenderer : Renderer

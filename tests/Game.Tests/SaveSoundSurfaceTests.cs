@@ -282,11 +282,12 @@ public class SaveSoundSurfaceTests(ITestOutputHelper output)
         Do(w, M + "btnWeapon", "wait 1.5", Wp + "shootMask");
         TrailRenderer trail = Active<TrailRenderer>(bullets, "NormalBullet");
         Assert.NotNull(Active<DelayDestroy>(effects, "ShootEffect"));
-        typeof(TrailRenderer).GetProperty("positionCount").SetValue(trail, 5);
-        w.Do("wait 1.5");
+        w.Do("wait 0.2");
+        Assert.True(trail.positionCount > 1);
+        w.Do("wait 1.3");
         Assert.True(!trail.gameObject.activeSelf && Active<DelayDestroy>(effects, "ShootEffect") == null);
         w.Do(Wp + "shootMask");
-        Assert.True(trail == Active<TrailRenderer>(bullets, "NormalBullet") && trail.positionCount == 0);
+        Assert.True(trail == Active<TrailRenderer>(bullets, "NormalBullet") && trail.positionCount == 1); // only the new point
 
         // An arrow shows the next weapon and fires it once.
         w.Do(Wp + "rightArrow");
