@@ -190,9 +190,9 @@ public static partial class SceneBuilder
         return AudioClip.Create(name, 1, 1, 44100, false);
     }
 
-    static AudioSet Sound(string name, float volume = 1)
+    static AudioSet Sound(string name)
     {
-        return new AudioSet { Sound = Clip(name), Volume = volume };
+        return new AudioSet { Sound = Clip(name), Volume = 1 };
     }
 
     static Sprite Art(string name)

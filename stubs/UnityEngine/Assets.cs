@@ -19,7 +19,6 @@ namespace UnityEngine
     public enum VerticalWrapMode { Truncate, Overflow }
     public enum FilterMode { Point, Bilinear, Trilinear }
     public enum TextureWrapMode { Repeat, Clamp, Mirror, MirrorOnce }
-    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
     public enum LineAlignment { View, TransformZ }
     public enum LineTextureMode { Stretch, Tile, DistributePerSegment, RepeatPerSegment }
     public enum MotionVectorGenerationMode { Camera, Object, ForceNoMotion }
@@ -122,7 +121,6 @@ namespace UnityEngine
     {
         private static readonly List<TrailRenderer> s_trails = new List<TrailRenderer>();
         public float time = 5;
-        public bool emitting = true;
         private readonly List<KeyValuePair<Vector3, float>> m_points = new List<KeyValuePair<Vector3, float>>();
 
         static TrailRenderer()
@@ -143,22 +141,15 @@ namespace UnityEngine
         {
             m_points.RemoveAll(p => p.Value < Time.time - time);
             Vector3 here = transform.position;
-            if (enabled && emitting && gameObject.activeInHierarchy && (m_points.Count == 0 || m_points[m_points.Count - 1].Key != here))
+            if (enabled && gameObject.activeInHierarchy && (m_points.Count == 0 || m_points[m_points.Count - 1].Key != here))
                 m_points.Add(new KeyValuePair<Vector3, float>(here, Time.time));
         }
-    }
-
-    public partial class SpriteRenderer : Renderer
-    {
-        public Sprite sprite;
-        public Color color = Color.white;
     }
 
     public partial class ParticleSystem : Component
     {
         public bool playOnAwake = true;
         public bool isPlaying { get; private set; }
-        public bool isStopped => !isPlaying;
         public void Play() { isPlaying = true; }
         public void Stop() { isPlaying = false; }
         public void Clear() { }
@@ -169,7 +160,6 @@ namespace UnityEngine
     {
         public string CurrentState { get; private set; }
         public void Play(string state) { CurrentState = state; }
-        public void SetTrigger(string name) { CurrentState = name; }
     }
 
     public partial class AudioClip : Object
@@ -205,7 +195,6 @@ namespace UnityEngine
 
         public void Play() { isPlaying = true; Played.Add(new KeyValuePair<AudioClip, float>(clip, volume)); }
         public void Pause() { isPlaying = false; }
-        public void UnPause() { isPlaying = true; }
         public void Stop() { isPlaying = false; }
         public void PlayOneShot(AudioClip clip, float volumeScale = 1) => Played.Add(new KeyValuePair<AudioClip, float>(clip, volumeScale * volume));
     }
@@ -215,20 +204,10 @@ namespace UnityEngine
     public partial class Canvas : Behaviour
     {
         public RenderMode renderMode;
-        public Camera worldCamera;
         public int sortingOrder;
     }
 
-    public partial class CanvasRenderer : Component
-    {
-        public bool cull;
-        public Color color = Color.white;
-        public float alpha = 1;
-        public Color GetColor() => color;
-        public void SetColor(Color c) { color = c; }
-        public float GetAlpha() => alpha;
-        public void SetAlpha(float a) { alpha = a; }
-    }
+    public partial class CanvasRenderer : Component { }
 
     public class GUIStyleState
     {

@@ -13,10 +13,8 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; internal set; }
         public static float time { get; internal set; }
         public static float unscaledTime { get; internal set; }
-        public static float realtimeSinceStartup => unscaledTime;
         public static float timeScale = 1;
         public static int frameCount { get; internal set; }
-        public static float fixedDeltaTime = 0.02f;
     }
 
     public static partial class PlayerLoopHooks

@@ -26,7 +26,6 @@ namespace UnityEngine
         public static implicit operator bool(Object o) => o != null;
         public override bool Equals(object o) => o is Object other ? this == other : o == null && m_destroyed;
         public override int GetHashCode() => base.GetHashCode();
-        public int GetInstanceID() => base.GetHashCode();
         public override string ToString() => name + " (" + GetType().Name + ")";
 
         public static void Destroy(Object obj) { if (obj != null) World.Destroy(obj); }
@@ -72,7 +71,6 @@ namespace UnityEngine
         public GameObject gameObject => this;
         public bool activeSelf => m_activeSelf;
         public bool activeInHierarchy => !m_destroyed && m_activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
-        public bool CompareTag(string t) => tag == t;
 
         public void SetActive(bool value)
         {
@@ -125,7 +123,6 @@ namespace UnityEngine
             foreach (Component c in m_components.ToArray())
                 if (c is MonoBehaviour mb && !c.m_destroyed) Messenger.Call(mb, method, arg);
         }
-        public void SendMessage(string method, SendMessageOptions opt) => SendMessage(method, null, opt);
         public void BroadcastMessage(string method, object arg = null, SendMessageOptions opt = SendMessageOptions.RequireReceiver)
         {
             if (!activeInHierarchy) return;
@@ -143,16 +140,12 @@ namespace UnityEngine
         public Transform transform => gameObject.transform;
         public string tag { get => gameObject.tag; set => gameObject.tag = value; }
         public override string name { get => gameObject != null ? gameObject.name : base.name; set { if (gameObject != null) gameObject.name = value; else base.name = value; } }
-        public bool CompareTag(string t) => gameObject.tag == t;
         public Component GetComponent(Type t) => gameObject.GetComponent(t);
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public T[] GetComponents<T>() => gameObject.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
-        public void SendMessage(string m, object arg = null, SendMessageOptions o = SendMessageOptions.RequireReceiver) => gameObject.SendMessage(m, arg, o);
-        public void BroadcastMessage(string m, object arg = null, SendMessageOptions o = SendMessageOptions.RequireReceiver) => gameObject.BroadcastMessage(m, arg, o);
-        public void BroadcastMessage(string m, SendMessageOptions o) => gameObject.BroadcastMessage(m, null, o);
     }
 
     public partial class Behaviour : Component
@@ -179,7 +172,6 @@ namespace UnityEngine
         public Coroutine StartCoroutine(IEnumerator routine) => Coroutines.Start(this, routine);
         public void StopCoroutine(Coroutine c) { if (c != null) c.Stop(); }
         public void StopCoroutine(IEnumerator routine) => Coroutines.Stop(this, routine);
-        public void StopAllCoroutines() => Coroutines.StopAll(this);
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
@@ -187,8 +179,6 @@ namespace UnityEngine
     {
         public Type[] Types;
         public RequireComponent(Type t) { Types = new[] { t }; }
-        public RequireComponent(Type t, Type t2) { Types = new[] { t, t2 }; }
-        public RequireComponent(Type t, Type t2, Type t3) { Types = new[] { t, t2, t3 }; }
     }
     [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
 }

@@ -10,7 +10,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Write(LogType.Log, message);
-        public static void LogFormat(string format, params object[] args) => Write(LogType.Log, string.Format(format, args));
         public static void LogWarning(object message) => Write(LogType.Warning, message);
         public static void LogError(object message) => Write(LogType.Error, message);
         public static void LogException(Exception e) => Write(LogType.Exception, e);
@@ -56,7 +55,6 @@ namespace UnityEngine
     public static class Input
     {
         private static readonly HashSet<int> s_held = new HashSet<int>(), s_down = new HashSet<int>(), s_up = new HashSet<int>();
-        public static Vector3 mousePosition;
 
         public static void SetMouseButton(int button, bool pressed) => Set(button + 1000, pressed);
         public static void SetKey(KeyCode key, bool pressed) => Set((int)key, pressed);
@@ -89,9 +87,6 @@ namespace UnityEngine
     public partial class Camera : Behaviour
     {
         public float orthographicSize = 5;
-        public bool orthographic = true;
-        public Color backgroundColor;
-        public int cullingMask = -1;
 
         /// <summary>The enabled camera tagged MainCamera.</summary>
         public static Camera main
