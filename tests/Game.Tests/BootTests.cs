@@ -1,9 +1,8 @@
-using System.IO;
-using System.Linq;
 using UnityEngine;
 using Xunit;
+using static World;
 
-/// <summary>J1 boot and menu, J17 the main menu panel, and the save kept across boots (J18).</summary>
+/// <summary>J1 boot and menu, J17 the main menu panel.</summary>
 public class BootTests
 {
     [Fact]
@@ -15,8 +14,8 @@ public class BootTests
         Assert.Contains("text Canvas/StageUI/Mode/btnContent/survivalBtn/text = \"New Journey\"", screen);
         Assert.Contains("text Canvas/StageUI/Mode/highest/score = \"0\"", screen);
         Assert.Contains("text Canvas/StageUI/Mode/money/text = \"600\"", screen);
-        Assert.True(w.Find<Transform>("Canvas/StageUI/Mode/guide1mask").gameObject.activeInHierarchy);
-        Assert.True(w.Find<Transform>("Canvas/StageUI/Mode/zhuazi").gameObject.activeInHierarchy);
+        Assert.True(Shown("Canvas/StageUI/Mode/guide1mask"));
+        Assert.True(Shown("Canvas/StageUI/Mode/zhuazi"));
         Assert.Single(w.Log, l => l.Contains("Enhancemeny Once"));
 
         GameSaveData save = w.Save;
@@ -24,18 +23,6 @@ public class BootTests
         EnhancementSave shield = Assert.Single(save.EnhancementsList);
         Assert.Equal("ShieldEnhancement", shield.EnhancementType);
         Assert.Equal(1, save.EnhancementLevelDict[(int)EnhancementSettingConfig.EEnhancementType.Shield]);
-    }
-
-    [Fact]
-    public void SecondBootContinuesFromTheSaveFile()
-    {
-        World first = new World();
-        Assert.True(File.Exists(Path.Combine(first.SaveDir, "TestPlayer020.es3")));
-
-        World second = new World(first.SaveDir);
-        Assert.DoesNotContain(second.Log, l => l.Contains("Enhancemeny Once"));
-        Assert.Contains("text Canvas/StageUI/Mode/money/text = \"600\"", second.Screen());
-        Assert.Equal("ShieldEnhancement", Assert.Single(second.Save.EnhancementsList).EnhancementType);
     }
 
     [Fact]
@@ -53,7 +40,7 @@ public class BootTests
         w.Do("click Canvas/MainMenuUI/rotator/modePanel/btnContent/easyBtn");
         Assert.Equal(2, Singleton<Difficulty>.Instance.GameDifficulty);
         Assert.False(w.Find<MainMenuUI>("Canvas/MainMenuUI").gameObject.activeSelf);
-        Assert.True(w.Find<Transform>("Canvas/StageUI/Score").gameObject.activeSelf);
-        Assert.False(w.Find<Transform>("Canvas/StageUI/Mode").gameObject.activeSelf);
+        Assert.True(Shown("Canvas/StageUI/Score"));
+        Assert.False(Shown("Canvas/StageUI/Mode"));
     }
 }

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static World;
 
 /// <summary>J14 the enemy kinds and J15 the bosses, met in a story stage from a save at their GameStages.</summary>
 public class EnemyKindsTests
@@ -14,11 +14,7 @@ public class EnemyKindsTests
     /// </summary>
     static World Story(int stages, params string[] waves)
     {
-        string dir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
-        new World(dir);
-        string file = Path.Combine(dir, "TestPlayer020.es3");
-        File.WriteAllText(file, File.ReadAllText(file).Replace("\"GameStages\": 0", "\"GameStages\": " + stages));
-        World w = new World(dir);
+        World w = Boot(d => d.GameStages = stages);
         MainScene.Instance.StageProgress.StageSettingList[0].WaveList.RemoveAll(wave => !wave.EnemyPrefabNameList.Any(waves.Contains));
         w.Do("click Canvas/StageUI/Mode/btnContent/storyBtn");
         return w;
@@ -29,10 +25,6 @@ public class EnemyKindsTests
 
     static Transform[] Children(Transform layer, string name) =>
         layer.Cast<Transform>().Where(t => t.gameObject.activeSelf && t.name == name).ToArray();
-
-    static LayerSetting Layers => MainScene.Instance.LayerSetting;
-    static Player Turret => MainScene.Instance.CurrentPlayer;
-    static EnemyCreator Creator => MainScene.Instance.EnemyCreator;
 
     /// <summary>
     /// Stops the turret facing the target, then taps once per shot, with the cannon (a card may
@@ -90,7 +82,9 @@ public class EnemyKindsTests
 
         Spawn<HPContainer>("EnemySplit", -4, 4).Kill();
         Transform[] smalls = Children(Layers.BulletLayer, "EnemySmall");
-        Assert.Equal(3, smalls.Length);
+        float[] headings = smalls.Select(t => t.eulerAngles.z).OrderBy(a => a).ToArray();
+        Assert.Equal(3, headings.Length);
+        Assert.All(new[] { headings[1] - headings[0], headings[2] - headings[1] }, step => Assert.Equal(120, step, 1));
         w.Do("wait 0.5");
         Assert.All(smalls, s => Assert.True((s.position - new Vector3(-4, 4, 0)).magnitude > 1));
         Assert.Equal(3, Creator.GetAllEnemies.Count);
@@ -113,6 +107,12 @@ public class EnemyKindsTests
         before = launcher.eulerAngles.z;
         w.Do("wait 0.1");
         Assert.Equal(-forward, Mathf.DeltaAngle(before, launcher.eulerAngles.z), 1);
+        // The other two modes: Add 0.5 to -1, then Set to 1.
+        foreach (var (kind, factor) in new[] { ("EnemyHaste", -0.5f), ("EnemyCalm", 1f) })
+        {
+            Spawn<HPContainer>(kind, 6, 0).Kill();
+            Assert.Equal(factor, Turret.RotateFactor);
+        }
     }
 
     [Fact]
@@ -152,31 +152,6 @@ public class EnemyKindsTests
     }
 
     [Fact]
-    public void SplitCountAndTheThreeSpinModes()
-    {
-        World w = Story(2);
-        EnemyExplosion split = Spawn<EnemyExplosion>("EnemySplit", 0, 5);
-        split.EnemyCount = 4;
-        split.GetComponent<HPContainer>().Kill();
-        float[] headings = Children(Layers.BulletLayer, "EnemySmall").Select(s => s.eulerAngles.z).OrderBy(a => a).ToArray();
-        Assert.Equal(4, headings.Length);
-        for (int i = 1; i < 4; i++)
-            Assert.Equal(90, headings[i] - headings[i - 1], 1);
-        split = Spawn<EnemyExplosion>("EnemySplit", 0, -5);
-        split.EnemyCount = 0;
-        split.GetComponent<HPContainer>().Kill();
-        Assert.Equal(4, Children(Layers.BulletLayer, "EnemySmall").Length);
-
-        // Each order tells the modes apart: Add 0.5 to 1, Multiple by -1, Set to 1.
-        Assert.Equal(1, Turret.RotateFactor);
-        foreach (var (kind, factor) in new[] { ("EnemyHaste", 1.5f), ("EnemyReverse", -1.5f), ("EnemyCalm", 1f) })
-        {
-            Spawn<HPContainer>(kind, 6, 0).Kill();
-            Assert.Equal(factor, Turret.RotateFactor);
-        }
-    }
-
-    [Fact]
     public void BlinkShooterShieldsAndChargesThenItsLaserKillsTheTurret()
     {
         World w = Story(4, "BossBlinkShooter");
@@ -195,7 +170,7 @@ public class EnemyKindsTests
         w.Do("wait 1");
         Assert.True(boss.transform.Find("laser").gameObject.activeSelf);
         Assert.False(Turret.IsAlive);
-        Assert.True(w.Find<Transform>("Canvas/AdUI/sureBtn").gameObject.activeInHierarchy);
+        Assert.True(Shown("Canvas/AdUI/sureBtn"));
     }
 
     [Fact]

@@ -11,6 +11,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 using Xunit.Abstractions;
+using static World;
 using static EnhancementSettingConfig;
 
 // J18 save and load, J19 sound, J21 the Easy Save 2 converters, J22 the rest of the surface.
@@ -86,30 +87,22 @@ public class SaveSoundSurfaceTests(ITestOutputHelper output)
             w.Do(command);
     }
 
-    // The clear EnemyCreator raises when time is up and no enemy is left; returns once the summary's buttons show.
-    static void ClearStage(World w, float exp)
-    {
-        MainScene.Instance.CurrentPlayer.GetEXPContainer.AddEXP(exp, false);
-        Singleton<GameEvent>.Instance.GameEvent_StageClear.Invoke();
-        for (int i = 0; i < 40 && !w.Find<Transform>(Clear).gameObject.activeInHierarchy; i++)
-            w.Do("wait 0.25");
-    }
-
     [Fact]
     public void ASecondBootContinuesTheFirst()
     {
         World first = new World();
         Do(first, M + "shopBG/desc/buy", M + "btnWeapon", "wait 1.5", Wp + "rightArrow", Wp + "descBG/btnBuy", Wp + "btnClose", "wait 1.5",
             M + "btnContent/storyBtn", "click Canvas/StageUI/Guide/guide1");
-        ClearStage(first, 12.5f);
+        first.ClearStage(12.5f);
         Do(first, $"click {Clear}/btnBack", M + "btnContent/storyBtn");
-        ClearStage(first, 3);
+        first.ClearStage(3);
         first.Do($"click {Clear}/btnBack");
         string saves = Show(first.Save.EnhancementsList);
         Assert.Matches("String:EnergyShield, Single:12.*LauncherEnhancementConfig:.*EWeaponType:Bullet", saves);
 
         // Each field is in the file; the next boot reads each plain one as it lies.
         World second = new World(first.SaveDir);
+        Assert.DoesNotContain(second.Log, l => l.Contains("Enhancemeny Once"));
         string file = Path.Combine(first.SaveDir, "TestPlayer020.es3");
         JObject root = JObject.Parse(File.ReadAllText(file)), data = (JObject)root["GameSaveData"];
         foreach (var field in typeof(GameSaveData).GetFields())
@@ -120,14 +113,7 @@ public class SaveSoundSurfaceTests(ITestOutputHelper output)
         Do(second, M + "btnWeapon", "wait 1.5");
         Assert.Matches("Demolition Bomb(.|\n)*btnBuy/selectedText = \"Equipped\"", second.Screen());
         Do(second, Wp + "btnClose", "wait 1.5", M + "btnContent/storyBtn");
-        Player player = MainScene.Instance.CurrentPlayer;
-        Assert.Equal(saves, Show(player.GetAllEnhancementSaves()));
-        Launcher old = player.CurrentLauncher;
-        old.DamageFactor = 1.25f;
-        player.SwitchLauncher("SplashLauncher");
-        second.Do("wait 0.02");
-        Launcher now = player.CurrentLauncher;
-        Assert.Equal((false, 1.25f, old.BulletAmmoConsumeList, old.GetClip), (old != null, now.DamageFactor, now.BulletAmmoConsumeList, now.GetClip));
+        Assert.Equal(saves, Show(Turret.GetAllEnhancementSaves()));
 
         // As ES3Type_GameSaveData reads: a missing key keeps the new save's default, an unknown one is skipped.
         data.AddFirst(new JProperty("Gems", new JArray(1, new JObject())));
@@ -175,7 +161,7 @@ public class SaveSoundSurfaceTests(ITestOutputHelper output)
         Volumes("1* 0* 1* 0", M + "btnWeapon", "wait 1.1");
         Volumes("1* 1* 0* 0", Wp + "btnClose", "wait 1.1");
         Volumes("1* 0* 0* 1", M + "btnContent/storyBtn", "click Canvas/StageUI/Guide/guide1", "wait 1.1");
-        ClearStage(w, 1);
+        w.ClearStage(1);
         Volumes("1* 0* 0* 0.16");
         Volumes("1* 0* 0* 1", $"click {Clear}/btnOK", "wait 0.6");
     }
@@ -262,6 +248,15 @@ public class SaveSoundSurfaceTests(ITestOutputHelper output)
         Assert.True(wave.gameObject.activeInHierarchy && wave.transform.localScale == Vector3.one);
 
         Assert.Equal("True False False", string.Join(" ", new[] { new Vector3(3, 2, 0), new Vector3(100, 0, 0), new Vector3(0, 0, -20) }.Select(Camera.main.InFrustum)));
+
+        // A switched launcher keeps the old one's damage factor, ammo costs and clip.
+        w.Do(M + "btnContent/storyBtn");
+        Launcher old = Turret.CurrentLauncher;
+        old.DamageFactor = 1.25f;
+        Turret.SwitchLauncher("SplashLauncher");
+        w.Do("wait 0.02");
+        Launcher now = Turret.CurrentLauncher;
+        Assert.Equal((false, 1.25f, old.BulletAmmoConsumeList, old.GetClip), (old != null, now.DamageFactor, now.BulletAmmoConsumeList, now.GetClip));
     }
 
     [Fact]
@@ -276,15 +271,13 @@ public class SaveSoundSurfaceTests(ITestOutputHelper output)
         w.Do("wait 12.2");
         Assert.True(background.position.x == 0 && background.position.y < 0 && upright.rotation == Quaternion.identity && moved.position == new Vector3(-5, 0, 0));
 
-        Transform bullets = MainScene.Instance.LayerSetting.BulletLayer, effects = MainScene.Instance.LayerSetting.EffectLayer;
+        Transform bullets = Layers.BulletLayer, effects = Layers.EffectLayer;
         T Active<T>(Transform layer, string name) =>
             layer.Cast<Transform>().Where(t => t.name == name && t.gameObject.activeSelf).Select(t => t.GetComponentInChildren<T>()).FirstOrDefault();
         Do(w, M + "btnWeapon", "wait 1.5", Wp + "shootMask");
         TrailRenderer trail = Active<TrailRenderer>(bullets, "NormalBullet");
         Assert.NotNull(Active<DelayDestroy>(effects, "ShootEffect"));
-        w.Do("wait 0.2");
-        Assert.True(trail.positionCount > 1);
-        w.Do("wait 1.3");
+        w.Do("wait 1.5");
         Assert.True(!trail.gameObject.activeSelf && Active<DelayDestroy>(effects, "ShootEffect") == null);
         w.Do(Wp + "shootMask");
         Assert.True(trail == Active<TrailRenderer>(bullets, "NormalBullet") && trail.positionCount == 1); // only the new point

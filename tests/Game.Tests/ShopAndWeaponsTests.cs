@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 using DigitalRuby.ThunderAndLightning;
+using static World;
 using EType = EnhancementSettingConfig.EEnhancementType;
 
 /// <summary>J4, J10-J13 and J16: charge, shop, arsenal, weapons, enhancements, survival.</summary>
@@ -13,21 +13,12 @@ public class ShopAndWeaponsTests
 {
     const string Mode = "Canvas/StageUI/Mode/", Shop = Mode + "shopBG/", Arsenal = "Canvas/StageUI/Weapon/";
     const string Story = Mode + "btnContent/storyBtn", BuyBtn = Shop + "desc/buy", Cost = BuyBtn + "/moneyText", Lv = Shop + "desc/content/level";
-    const string Title = "Canvas/StageUI/Progress/StageTitle", Equip = Arsenal + "descBG/btnBuy";
-
-    /// <summary>Boots once for a fresh save, edits the save, then boots again from it.</summary>
-    static void Boot(Action<GameSaveData> edit)
-    {
-        GameSaveData data = new World().Save;
-        edit(data);
-        Singleton<PlayerSave>.Instance.SetGameData(data);
-        W = new World(Application.persistentDataPath);
-    }
+    const string Title = "Canvas/StageUI/Progress/StageTitle", Equip = Arsenal + "descBG/btnBuy", Survival = Mode + "btnContent/survivalBtn";
 
     /// <summary>The tutorial stage (no waves, the turret still at 58 degrees) with the weapon.</summary>
     static void Stage(string weapon)
     {
-        Boot(d => d.PossessWeaponEnhancementList.Add(d.SelectedWeapon = weapon));
+        W = Boot(d => d.PossessWeaponEnhancementList.Add(d.SelectedWeapon = weapon));
         Click(Story);
     }
 
@@ -37,14 +28,6 @@ public class ShopAndWeaponsTests
     static void Do(string command) => W.Do(command);
 
     static void Click(string path) => Do("click " + path);
-
-    static Player Turret => MainScene.Instance.CurrentPlayer;
-
-    static LayerSetting Layers => MainScene.Instance.LayerSetting;
-
-    static string Text(string path) => W.Find<TextMeshProUGUI>(path).text;
-
-    static bool Shown(string path) => W.Find<Transform>(path.TrimEnd('/')).gameObject.activeInHierarchy;
 
     static int Level(EType type) => W.Save.EnhancementLevelDict[(int)type];
 
@@ -124,7 +107,7 @@ public class ShopAndWeaponsTests
         Assert.Equal(new[] { false, true, false }, launcher.TurretModelList.Take(3).Select(m => m.activeSelf));
 
         // Guide step 3: the shop's mask shows on the third menu visit until a buy.
-        Boot(d => d.MainMenuCount = 2);
+        W = Boot(d => d.MainMenuCount = 2);
         Assert.True(Shown(Shop + "desc/guide3mask"));
         Click(BuyBtn);
         Assert.False(Shown(Shop + "desc/guide3mask"));
@@ -135,7 +118,7 @@ public class ShopAndWeaponsTests
     [Fact]
     public void ShopCostCurveAndLinkedUpgradeOnLevelOneAndEveryFifth()
     {
-        Boot(d =>
+        W = Boot(d =>
         {
             d.Money = 100000;
             d.EnhancementLevelDict[(int)EType.UpgradeDamage] = 4;
@@ -305,7 +288,7 @@ public class ShopAndWeaponsTests
     public void J13_ShieldKillsAndReturnsAfterCdLessUpgradeWavesStopOrBurn()
     {
         // Two Shield upgrades (the second bought with just its cost): the shield is back 1 s sooner.
-        Boot(d => d.Money = 400 + 585);
+        W = Boot(d => d.Money = 400 + 585);
         Click(Shop + "content/tabShield");
         Click(BuyBtn);
         Click(BuyBtn);
@@ -321,7 +304,7 @@ public class ShopAndWeaponsTests
 
         // ElectricWave: an enemy walking in stands still 2.45 s, then walks again.
         Enemy walker = Target(Vector3.zero, "EnemyNormal");
-        MainScene.Instance.EnemyCreator.RandomCircleSite.GiveEnemyMover(walker);
+        Creator.RandomCircleSite.GiveEnemyMover(walker);
         walker.transform.position = new Vector3(-6, 0, 0);
         Do("wait 0.1");
         void Wave(int level) => Turret.GainEnhancement(MainScene.Instance.EnhancementSetting.GetEnhancement(EType.Wave, level));
@@ -350,8 +333,8 @@ public class ShopAndWeaponsTests
     [Fact]
     public void J16_SurvivalAfterTheTransitionAndBonusStageAtGameStagesOne()
     {
-        Boot(d => d.GameStages = 1);
-        Click(Mode + "btnContent/survivalBtn");
+        W = Boot(d => d.GameStages = 1);
+        Click(Survival);
         Animator transition = W.Find<Animator>(Mode + "zhuanchang");
         Assert.Equal((true, "zhuanchang"), (transition.gameObject.activeSelf, transition.CurrentState));
         Do("wait 0.95");
@@ -375,14 +358,14 @@ public class ShopAndWeaponsTests
     {
         foreach (var (stages, title, weapon) in new[] { (4, "Stage Bonus", "LaserLightning"), (2, "Stage 3", "BombRocket") })
         {
-            Boot(d =>
+            W = Boot(d =>
             {
                 d.GameStages = stages;
                 d.PossessWeaponEnhancementList = MainScene.Instance.EnhancementSetting.WeaponEnhancementConfig.Select(c => c.WeaponName).ToList();
                 d.PossessWeaponEnhancementList.Remove("LaserLightning");
                 d.SelectedWeapon = "BombRocket";
             });
-            Click(Mode + "btnContent/survivalBtn");
+            Click(Survival);
             Do("wait 1.05");
             Assert.Equal((title, weapon), (Text(Title), Turret.CurrentWeaponName));
         }

@@ -4,6 +4,7 @@ using System.Linq;
 using TMPro;
 using UnityEngine;
 using Xunit;
+using static World;
 using Calc = EnemyWaveSetting.ECalculateType;
 using Cmp = EnemyWaveSetting.ECompareType;
 
@@ -11,29 +12,7 @@ using Cmp = EnemyWaveSetting.ECompareType;
 public class StagePlayTests
 {
     const string Story = "click Canvas/StageUI/Mode/btnContent/storyBtn", Hint = "click Canvas/StageUI/Guide/guide1", Clear = "click Canvas/StageUI/Clear/btnContent/";
-    const string ClipText = "Clip/ClipText", Stack = "EXP/StackContent/StackText", Percent = "Progress/progress/progressSlider/Handle/progressText";
-
-    static Player Turret => MainScene.Instance.CurrentPlayer;
-    static EnemyCreator Creator => MainScene.Instance.EnemyCreator;
-    static LayerSetting Layers => MainScene.Instance.LayerSetting;
-
-    static World Boot(Action<GameSaveData> craft)
-    {
-        World first = new World();
-        Save(first, craft);
-        return new World(first.SaveDir);
-    }
-
-    static void Save(World w, Action<GameSaveData> change)
-    {
-        GameSaveData data = w.Save;
-        change(data);
-        Singleton<PlayerSave>.Instance.SetGameData(data);
-    }
-
-    static bool Shown(World w, string path) => w.Find<Transform>("Canvas/StageUI/" + path).gameObject.activeInHierarchy;
-
-    static string Text(World w, string path) => w.Find<TextMeshProUGUI>("Canvas/StageUI/" + path).text;
+    const string UI = "Canvas/StageUI/", ClipText = "Clip/ClipText", Stack = "EXP/StackContent/StackText", Percent = "Progress/progress/progressSlider/Handle/progressText";
 
     static string[] Live(Transform layer) => layer.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.name).ToArray();
 
@@ -86,9 +65,9 @@ public class StagePlayTests
         World w = new World();
         Assert.Equal(0, w.Save.MainMenuCount);
         w.Do(Story);
-        Assert.False(Shown(w, "Mode"));
-        foreach (string area in new[] { "Score", "Clip", "Progress", "Guide/guide1" }) Assert.True(Shown(w, area), area);
-        Assert.Equal("Stage 1", Text(w, "Progress/StageTitle"));
+        Assert.False(Shown(UI + "Mode"));
+        foreach (string area in new[] { "Score", "Clip", "Progress", "Guide/guide1" }) Assert.True(Shown(UI + area), area);
+        Assert.Equal("Stage 1", Text(UI + "Progress/StageTitle"));
         Assert.Equal(1, w.Save.MainMenuCount);
         Transform launcher = Turret.CurrentLauncher.transform;
         w.Do("wait 2");
@@ -97,7 +76,7 @@ public class StagePlayTests
 
         w.Do(Hint);
         w.Do("wait 1");
-        Assert.False(Shown(w, "Guide/guide1"));
+        Assert.False(Shown(UI + "Guide/guide1"));
         Assert.Equal(58 + 91.5f, launcher.eulerAngles.z, 1); // a turn per RotatePeriod, 4 s
         Assert.Single(Creator.GetAllEnemies);
     }
@@ -116,25 +95,25 @@ public class StagePlayTests
         w.Do("tap");
         Rigidbody2D[] shots = Layers.BulletLayer.GetComponentsInChildren<Rigidbody2D>();
         Near(shots.Select(s => Vector2.SignedAngle(launcher.GetFirePos.up, s.velocity)).OrderBy(a => a), new[] { -10f, 0, 10 }, 0.5f);
-        Assert.Equal("8", Text(w, ClipText)); // BombRocket's ammo, 2, once a volley
+        Assert.Equal("8", Text(UI + ClipText)); // BombRocket's ammo, 2, once a volley
         Assert.Equal(7, IconsShown());
-        Assert.True(Shown(w, "Clip/shenglue"));
+        Assert.True(Shown(UI + "Clip/shenglue"));
         for (int i = 0; i < 4; i++) w.Do("tap");
         Assert.Equal(0, IconsShown());
-        Assert.False(Shown(w, "Clip/shenglue"));
+        Assert.False(Shown(UI + "Clip/shenglue"));
 
         // A round every AutoReloadPeriod (2.2 s) from the first shot; one round is too few to fire.
         w.Do("wait 2");
-        Assert.Equal("0", Text(w, ClipText));
+        Assert.Equal("0", Text(UI + ClipText));
         w.Do("wait 0.1");
-        Assert.Equal("1", Text(w, ClipText));
+        Assert.Equal("1", Text(UI + ClipText));
         int flying = Layers.BulletLayer.GetComponentsInChildren<Bullet>().Length, empty = Played(w, "EmptyClip");
         w.Do("tap");
         Assert.Equal(flying, Layers.BulletLayer.GetComponentsInChildren<Bullet>().Length);
         Assert.Equal(empty + 1, Played(w, "EmptyClip"));
-        Assert.Equal("1", Text(w, ClipText));
+        Assert.Equal("1", Text(UI + ClipText));
         w.Do("wait 2.2");
-        Assert.Equal("2", Text(w, ClipText));
+        Assert.Equal("2", Text(UI + ClipText));
     }
 
     [Fact]
@@ -165,29 +144,29 @@ public class StagePlayTests
         Assert.Contains("EnemyDie", Live(Layers.EffectLayer));
         Assert.NotEqual(new Vector3(0, 0, -10), Camera.main.transform.localPosition); // the shake
         Assert.Equal(10, clip.CurrentClip); // the shot's round back
-        Assert.Equal("1", Text(w, "Score/ScoreText"));
-        Assert.Equal("1", Text(w, Stack));
-        Assert.Equal("+1", Text(w, "EXP/FloatingEXPTextContent/FloatingEXPText(Clone)"));
+        Assert.Equal("1", Text(UI + "Score/ScoreText"));
+        Assert.Equal("1", Text(UI + Stack));
+        Assert.Equal("+1", Text(UI + "EXP/FloatingEXPTextContent/FloatingEXPText(Clone)"));
         Spawn("EnemyNormal", null, 8, 8).GetHPContainer.Kill();
         Assert.Equal(10, clip.CurrentClip); // KillAddClip does not overfill
-        Assert.Equal("3", Text(w, "Score/ScoreText")); // EXP times the kill stack: 1 + 1 x 2
+        Assert.Equal("3", Text(UI + "Score/ScoreText")); // EXP times the kill stack: 1 + 1 x 2
 
         // The first LevelUpEXPList threshold is 5: one more round in the clip, and the text.
         exp.SetEXP(4);
-        Assert.False(Shown(w, "EXP/LevelUPText"));
+        Assert.False(Shown(UI + "EXP/LevelUPText"));
         Kill(w, Spawn("EnemyNormal", null, 0, -8));
         Assert.Equal(11, clip.GetMaxClipSize);
-        Assert.True(Shown(w, "EXP/LevelUPText"));
+        Assert.True(Shown(UI + "EXP/LevelUPText"));
         Assert.Contains("LevelUP", Live(Layers.EffectLayer));
 
         // The kill stack holds 4 s (MaxWaitKillStackDuration) after a kill, then drains; the clip
         // refills to its new size (a round 2.2 s after the shot), no further.
-        Assert.Equal("3", Text(w, Stack));
+        Assert.Equal("3", Text(UI + Stack));
         w.Do("wait 3.8");
-        Assert.Equal("3", Text(w, Stack));
+        Assert.Equal("3", Text(UI + Stack));
         Assert.Equal(11, clip.CurrentClip);
         w.Do("wait 0.7");
-        Assert.Equal("0", Text(w, Stack));
+        Assert.Equal("0", Text(UI + Stack));
         Assert.Equal(11, clip.CurrentClip);
     }
 
@@ -196,20 +175,20 @@ public class StagePlayTests
     {
         World w = Boot(d => d.GameStages = 3);
         w.Do(Story);
-        Assert.Equal("Stage 4", Text(w, "Progress/StageTitle"));
+        Assert.Equal("Stage 4", Text(UI + "Progress/StageTitle"));
         Assert.Empty(Creator.GetAllEnemies);
         // From GameStages 2, "Volatile" at 2 s; from 3, "Shields up" at 3 s on the stasis circle.
         w.Do("wait 2.1");
-        Assert.Equal("Volatile", Text(w, "Progress/WaveTitle"));
+        Assert.Equal("Volatile", Text(UI + "Progress/WaveTitle"));
         Assert.Equal(1, Played(w, "WaveWarn"));
         Assert.Single(Creator.GetAllEnemies);
         w.Do("wait 1");
-        Assert.Equal("Shields up", Text(w, "Progress/WaveTitle"));
+        Assert.Equal("Shields up", Text(UI + "Progress/WaveTitle"));
         Assert.Equal(2, Played(w, "WaveWarn"));
-        Assert.Equal("12%", Text(w, Percent));
+        Assert.Equal("12%", Text(UI + Percent));
         Assert.Equal("EnemyShielded", Creator.GetAllEnemies[1].name);
         w.Do("wait 2");
-        Assert.Equal("20%", Text(w, Percent));
+        Assert.Equal("20%", Text(UI + Percent));
         Assert.Contains("BossCarrier", Creator.GetAllEnemies.Select(e => e.name));
     }
 
@@ -288,7 +267,7 @@ public class StagePlayTests
 
         // At GameStages 0, from the third menu visit, 1.2 times longer.
         Singleton<Difficulty>.Instance.GameStages = 0;
-        Save(w, d => d.MainMenuCount = 3);
+        w.Edit(d => d.MainMenuCount = 3);
         Near(Run(w, 4, Wave("EnemyNormal", 1, 2, 1, 2.5f))["EnemyNormal"], new[] { 1, 3.4f });
 
         // Every condition must hold: Factor1 on GameStages, the result compared with Factor2.
@@ -329,20 +308,20 @@ public class StagePlayTests
         Assert.Equal((int)exp, save.HighestScore);
 
         WaitUntil(w, clearedAt, 0.95f);
-        Assert.False(Shown(w, "Clear"));
+        Assert.False(Shown(UI + "Clear"));
         WaitUntil(w, clearedAt, 1.05f);
-        Assert.True(Shown(w, "Clear"));
+        Assert.True(Shown(UI + "Clear"));
         // The background and title take 2 s, then the money counts up over 2 s.
         WaitUntil(w, clearedAt, 4);
-        Assert.InRange(int.Parse(Text(w, "Clear/bg/money")), 1, money - 1);
+        Assert.InRange(int.Parse(Text(UI + "Clear/bg/money")), 1, money - 1);
         WaitUntil(w, clearedAt, 6.2f);
-        Assert.Equal(money.ToString(), Text(w, "Clear/bg/money"));
+        Assert.Equal(money.ToString(), Text(UI + "Clear/bg/money"));
         Assert.Equal(1, Clears(w));
 
         w.Do(Clear + "btnBack");
-        Assert.True(Shown(w, "Mode"));
-        Assert.Equal((600 + money).ToString(), Text(w, "Mode/money/text"));
-        Assert.StartsWith("Continue: Stage ", Text(w, "Mode/btnContent/survivalBtn/text"));
+        Assert.True(Shown(UI + "Mode"));
+        Assert.Equal((600 + money).ToString(), Text(UI + "Mode/money/text"));
+        Assert.StartsWith("Continue: Stage ", Text(UI + "Mode/btnContent/survivalBtn/text"));
     }
 
     [Fact]
@@ -369,20 +348,20 @@ public class StagePlayTests
         Assert.Equal(50, save.HighestScore);
         // The interstitial (loaded, no cooldown yet) first; the summary 0.5 s after it closes.
         Assert.Equal(1, Shows());
-        Assert.False(Shown(w, "Clear"));
+        Assert.False(Shown(UI + "Clear"));
         WaitUntil(w, clearedAt, 1.7f);
-        Assert.True(Shown(w, "Clear"));
+        Assert.True(Shown(UI + "Clear"));
 
         WaitUntil(w, clearedAt, 7.8f);
         Assert.Equal(1, Clears(w));
         w.Do(Clear + "btnOK");
-        Assert.False(Shown(w, "Clear"));
-        Assert.Equal("Stage 7", Text(w, "Progress/StageTitle"));
+        Assert.False(Shown(UI + "Clear"));
+        Assert.Equal("Stage 7", Text(UI + "Progress/StageTitle"));
         Turret.GetEXPContainer.SetEXP(60.5f);
         Creator.BossDie();
         w.Do("wait 0.0167");
         WaitUntil(w, clearedAt, 1.05f);
-        Assert.True(Shown(w, "Clear")); // within the 25 s cooldown: no interstitial
+        Assert.True(Shown(UI + "Clear")); // within the 25 s cooldown: no interstitial
         Assert.Equal(1, Shows());
         save = w.Save;
         Assert.Equal(7, save.GameStages);

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using TMPro;
 using UnityEngine;
 using Xunit;
 
@@ -43,10 +44,49 @@ public sealed class World
 
     public GameSaveData Save => Singleton<PlayerSave>.Instance.GetGameSaveData();
 
-    public T Find<T>(string path) where T : Component
+    public T Find<T>(string path) where T : Component => Get<T>(path);
+
+    static T Get<T>(string path) where T : Component
     {
-        string[] parts = path.Split(new[] { '/' }, 2);
+        string[] parts = path.TrimEnd('/').Split(new[] { '/' }, 2);
         GameObject root = UnityEngine.Object.FindObjectsOfType<Transform>().First(t => t.parent == null && t.name == parts[0]).gameObject;
         return (parts.Length == 1 ? root.transform : root.transform.Find(parts[1])).GetComponent<T>();
     }
+
+    /// <summary>Boots once for a fresh save, edits the save, then boots again from it.</summary>
+    public static World Boot(Action<GameSaveData> edit)
+    {
+        World first = new World();
+        first.Edit(edit);
+        return new World(first.SaveDir);
+    }
+
+    public void Edit(Action<GameSaveData> change)
+    {
+        GameSaveData data = Save;
+        change(data);
+        Singleton<PlayerSave>.Instance.SetGameData(data);
+    }
+
+    /// <summary>
+    /// The clear EnemyCreator raises when time is up and no enemy is left; returns once the
+    /// summary's buttons show.
+    /// </summary>
+    public void ClearStage(float exp)
+    {
+        Turret.GetEXPContainer.AddEXP(exp, false);
+        Singleton<GameEvent>.Instance.GameEvent_StageClear.Invoke();
+        for (int i = 0; i < 40 && !Shown("Canvas/StageUI/Clear/btnContent"); i++)
+            Do("wait 0.25");
+    }
+
+    public static string Text(string path) => Get<TextMeshProUGUI>(path).text;
+
+    public static bool Shown(string path) => Get<Transform>(path).gameObject.activeInHierarchy;
+
+    public static Player Turret => MainScene.Instance.CurrentPlayer;
+
+    public static LayerSetting Layers => MainScene.Instance.LayerSetting;
+
+    public static EnemyCreator Creator => MainScene.Instance.EnemyCreator;
 }
