@@ -23,12 +23,12 @@ public class StageProgress : MonoBehaviour
     public bool IsInBonusStage => Singleton<Difficulty>.Instance.GameStages % BonusStagePeriod == BonusStageIndex;
 
     private List<StageSetting> m_stageList;
+    private List<StageSetting> m_survivalStageList;
     private List<StageSetting> m_stageBonusList = new List<StageSetting>();
     /// <summary>
-    /// Built once and then cached. In survival mode the list holds one stage setting, swapped for
-    /// the bonus list on bonus stages. Otherwise it is Easy, Normal and Insane joined in that
-    /// order, so the index follows difficulty. The cache is not rebuilt if the mode changes after
-    /// the first read.
+    /// Each mode's list is built once and then cached. In survival mode the list holds one stage
+    /// setting, swapped for the bonus list on bonus stages. Otherwise it is Easy, Normal and Insane
+    /// joined in that order, so the index follows difficulty.
     /// </summary>
     public List<StageSetting> StageSettingList
     {
@@ -36,10 +36,10 @@ public class StageProgress : MonoBehaviour
         {
             if (Singleton<Difficulty>.Instance.IsSurvivalMode)
             {
-                if (m_stageList == null)
+                if (m_survivalStageList == null)
                 {
-                    m_stageList = new List<StageSetting>();
-                    m_stageList.Add(SuivivalStageSetting100);
+                    m_survivalStageList = new List<StageSetting>();
+                    m_survivalStageList.Add(SuivivalStageSetting100);
                     m_stageBonusList.Add(BonusStageSetting);
                 }
 
@@ -47,7 +47,7 @@ public class StageProgress : MonoBehaviour
                 if (IsInBonusStage)
                     return m_stageBonusList;
                 else
-                    return m_stageList;
+                    return m_survivalStageList;
             }
             else
             {

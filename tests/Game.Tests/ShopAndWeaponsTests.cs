@@ -353,6 +353,35 @@ public class ShopAndWeaponsTests
         Assert.Equal(10, clip.CurrentClip);
     }
 
+    /// <summary>Loses the stage at once (no revives left) and goes back to the mode screen.</summary>
+    static void LoseAndGoBack()
+    {
+        Turret.GetHPContainer.Kill();
+        Do("wait 7");
+        Click("Canvas/StageUI/Clear/btnContent/btnBack");
+    }
+
+    [Fact]
+    public void StoryAndSurvivalEachPlayTheirOwnStagesWhicheverComesFirst()
+    {
+        // Survival after a lost story stage: bonus stage 4 still starts.
+        W = Boot(d => { d.GameStages = 4; d.RespawnLimit = 0; });
+        Click(Story);
+        LoseAndGoBack();
+        Click(Survival);
+        Do("wait 1.05");
+        Assert.Equal("Stage Bonus", Text(Title));
+
+        // Story after a lost survival stage: the story's 25 s timer, 8% at 2 s (survival's 40 s: 5%).
+        W = Boot(d => { d.GameStages = 2; d.RespawnLimit = 0; });
+        Click(Survival);
+        Do("wait 1.05");
+        LoseAndGoBack();
+        Click(Story);
+        Do("wait 2");
+        Assert.Equal("8%", Text("Canvas/StageUI/Progress/progress/progressSlider/Handle/progressText"));
+    }
+
     [Fact]
     public void BonusStagesGiveAWeaponNotOwnedOthersKeepTheSelectedOne()
     {
