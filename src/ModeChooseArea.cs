@@ -90,6 +90,9 @@ public class ModeChooseArea : PanelAreaBase
 
         MainScene.Instance.PaopaoCamera.gameObject.TrySetActive(true);
 
+        // The shop opens on its default tab with Buy following the money now.
+        m_shopArea.SetDescDamage();
+
         GameSaveData gameSaveData = Singleton<PlayerSave>.Instance.GetGameSaveData();
         int mainMenuCount = gameSaveData.MainMenuCount;
         // MainMenuCount 0, 1 and 2 select guide masks 1, 2 and 3; any other value ends the guide.

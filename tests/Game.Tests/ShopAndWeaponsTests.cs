@@ -116,6 +116,29 @@ public class ShopAndWeaponsTests
     }
 
     [Fact]
+    public void ShopBuyFollowsTheMoneyWheneverTheModeScreenShows()
+    {
+        // The arsenal spends all 600: back on the menu, Buy (300) is disabled and a click refused.
+        W = new World();
+        Click(Mode + "btnWeapon");
+        Do("wait 0.5");
+        Click(Arsenal + "rightArrow");
+        Click(Arsenal + "rightArrow");
+        Click(Equip);
+        Click(Arsenal + "btnClose");
+        Do("wait 0.5");
+        Assert.False(W.Find<Button>(BuyBtn).interactable);
+        Click(BuyBtn);
+        Assert.Equal((0, "Lv. 0"), (W.Save.Money, Text(Lv)));
+
+        // A clear pays 300: back on the menu, Buy is enabled without a tab click.
+        Click(Story);
+        W.ClearStage(3);
+        Click("Canvas/StageUI/Clear/btnContent/btnBack");
+        Assert.True(W.Find<Button>(BuyBtn).interactable);
+    }
+
+    [Fact]
     public void ShopCostCurveAndLinkedUpgradeOnLevelOneAndEveryFifth()
     {
         W = Boot(d =>
