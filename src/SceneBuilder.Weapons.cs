@@ -233,17 +233,21 @@ public static partial class SceneBuilder
 
     static void BuildShieldAndWaves()
     {
-        // The shield's trigger kills an enemy touching it; it has one HP (shown on its card).
-        GameObject shield = Prefab("EnergyShield", typeof(HPContainer), typeof(CircleCollider2D));
-        shield.GetComponent<HPContainer>().MaxHP = 1;
-        CircleCollider2D ring = shield.GetComponent<CircleCollider2D>();
-        ring.isTrigger = true;
-        ring.radius = 2.5f;
-        Make("Shield", shield.transform, typeof(FXV.FXVShield));
-        Shield component = shield.AddComponent<Shield>();
-        component.ShowSound = Sound("ShieldShow");
-        component.HitSound = Sound("ShieldHit");
-        component.DieSound = Sound("ShieldDie");
+        // The shield's trigger kills an enemy touching it; each level's shield ("EnergyShield",
+        // "EnergyShield2", "EnergyShield3") has that many HP (shown on its card).
+        for (int level = 1; level <= 3; level++)
+        {
+            GameObject shield = Prefab(level == 1 ? "EnergyShield" : "EnergyShield" + level, typeof(HPContainer), typeof(CircleCollider2D));
+            shield.GetComponent<HPContainer>().MaxHP = level;
+            CircleCollider2D ring = shield.GetComponent<CircleCollider2D>();
+            ring.isTrigger = true;
+            ring.radius = 2.5f;
+            Make("Shield", shield.transform, typeof(FXV.FXVShield));
+            Shield component = shield.AddComponent<Shield>();
+            component.ShowSound = Sound("ShieldShow");
+            component.HitSound = Sound("ShieldHit");
+            component.DieSound = Sound("ShieldDie");
+        }
 
         // A wave is a short-lived trigger circle: every enemy inside it when it appears is hit once.
         foreach (Type type in new[] { typeof(ElectricWave), typeof(FlameWave) })
@@ -282,8 +286,8 @@ public static partial class SceneBuilder
             ShieldEnhancementConfig = new List<ShieldEnhancementConfig>
             {
                 new ShieldEnhancementConfig { ShieldPrefab = "EnergyShield", CD = 12 },
-                new ShieldEnhancementConfig { ShieldPrefab = "EnergyShield", CD = 10 },
-                new ShieldEnhancementConfig { ShieldPrefab = "EnergyShield", CD = 8 },
+                new ShieldEnhancementConfig { ShieldPrefab = "EnergyShield2", CD = 10 },
+                new ShieldEnhancementConfig { ShieldPrefab = "EnergyShield3", CD = 8 },
             },
             LauncherEnhancementConfig = new List<LauncherEnhancementConfig>(s_launcherLevels),
             WaveEnhancementConfig = new List<WaveEnhancementConfig>

@@ -354,6 +354,26 @@ public class ShopAndWeaponsTests
     }
 
     [Fact]
+    public void FiveShieldBuysGiveTheNextStageATwoHPShield()
+    {
+        // 400 + 585 + 800 + 1045 + 1320: the fifth buy raises Energy Shield to level 2.
+        W = Boot(d => d.Money = 4150);
+        Click(Shop + "content/tabShield");
+        for (int i = 0; i < 5; i++) Click(BuyBtn);
+        Assert.Equal((0, 2), (W.Save.Money, Level(EType.Shield)));
+        Click(Story);
+        Do("wait 1.1");
+        Shield shield = Layers.ShieldLayer.GetComponentInChildren<Shield>();
+        // It holds after the first enemy touching it and drops after the second.
+        foreach (bool up in new[] { true, false })
+        {
+            Enemy touching = Target(new Vector3(0, -2.8f, 0));
+            Do("wait 0.05");
+            Assert.Equal((false, up), (touching.IsAlive, shield.IsActive));
+        }
+    }
+
+    [Fact]
     public void J16_SurvivalAfterTheTransitionAndBonusStageAtGameStagesOne()
     {
         W = Boot(d => d.GameStages = 1);
