@@ -192,7 +192,7 @@ public static partial class SceneBuilder
 
     static AudioSet Sound(string name)
     {
-        return new AudioSet { Sound = Clip(name), Volume = 1 };
+        return new AudioSet { Sound = Clip(name) };
     }
 
     static Sprite Art(string name)
