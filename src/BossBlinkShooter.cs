@@ -127,8 +127,9 @@ public class BossBlinkShooter : Boss
         var effect = Singleton<EffectManager>.Instance.ShowEffect(ExplosionEffectPrefabName, transform.position, Quaternion.identity);
         Vector3 playerPos = MainScene.Instance.CurrentPlayer != null ? MainScene.Instance.CurrentPlayer.transform.position : Vector3.zero;
         // The explosion faces away from the player. Without a player it faces away from the world
-        // origin.
-        effect.transform.up = - (playerPos-transform.position).normalized;
+        // origin. An empty effect name shows none.
+        if (effect != null)
+            effect.transform.up = - (playerPos-transform.position).normalized;
 
         MainScene.Instance.ShakeCamera.ShakeOnce(4f, 10f, 0.1f, 0.5f, new Vector3(0.15f, 0.15f, 0.15f), new Vector3(1, 1, 1));
         AudioManager.Instance.PlaySound(DieSound);

@@ -80,7 +80,8 @@ public class BossCarrier : Boss
 
         var effect = Singleton<EffectManager>.Instance.ShowEffect(ExplosionEffectPrefabName, transform.position, Quaternion.identity);
         Vector3 playerPos = MainScene.Instance.CurrentPlayer != null ? MainScene.Instance.CurrentPlayer.transform.position : Vector3.zero;
-        effect.transform.up = - (playerPos-transform.position).normalized;
+        if (effect != null)
+            effect.transform.up = - (playerPos-transform.position).normalized;
 
         MainScene.Instance.ShakeCamera.ShakeOnce(4f, 10f, 0.1f, 0.5f, new Vector3(0.15f, 0.15f, 0.15f), new Vector3(1, 1, 1));
         AudioManager.Instance.PlaySound(DieSound);

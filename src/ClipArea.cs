@@ -80,10 +80,10 @@ public class ClipArea : PanelAreaBase
                 Transform tran = m_clipContent.GetChild(i);
 
                 // One wiggle sequence is cached per icon and replayed with Restart rather than
-                // recreated on every ammo change.
+                // recreated on every ammo change, so it is kept alive when it completes.
                 if (!m_ammoAnimDict.ContainsKey(tran))
                 {
-                    Sequence seq = DOTween.Sequence();
+                    Sequence seq = DOTween.Sequence().SetAutoKill(false);
 
                     seq.Append(tran.DOLocalRotate(new Vector3(0f, 0f, 30f), 0.1f).SetEase(Ease.Linear));
                     seq.Append(tran.DOLocalRotate(new Vector3(0f, 0f, -30f), 0.2f).SetEase(Ease.Linear));

@@ -11,6 +11,11 @@ public sealed class ES2_RawTexture2D : ES2Type
         // Field count. Read loads at most this many of the five fields below, and always in this
         // order.
         writer.writer.Write((byte)6);
+        // The size, format and mip chain come first, so Read can shape the texture the bytes fit.
+        writer.writer.Write(instance.width);
+        writer.writer.Write(instance.height);
+        writer.writer.Write((int)instance.format);
+        writer.writer.Write(instance.mipmapCount > 1);
         byte[] bytes = instance.GetRawTextureData();
         // The length prefix lets Read take exactly the texture bytes before the settings that
         // follow.
@@ -39,6 +44,7 @@ public sealed class ES2_RawTexture2D : ES2Type
 		for(int i=0; i<count; i++){
 			switch(i){
 				case 0:
+					instance.Resize(reader.reader.ReadInt32(), reader.reader.ReadInt32(), (TextureFormat)reader.reader.ReadInt32(), reader.reader.ReadBoolean());
 					instance.LoadRawTextureData(reader.reader.ReadBytes(reader.reader.ReadInt32()));
 					instance.Apply();
 					break;

@@ -112,8 +112,9 @@ public class Enemy : MonoBehaviour
          transform.position, Quaternion.identity);
         var playerPos = MainScene.Instance.CurrentPlayer ? MainScene.Instance.CurrentPlayer.transform.position : Vector3.zero;
         // Points the effect's up axis away from the player. With no player, the world origin is
-        // used instead.
-        effectGo.transform.up = -(playerPos - transform.position).normalized;
+        // used instead. An empty effect name shows none.
+        if (effectGo != null)
+            effectGo.transform.up = -(playerPos - transform.position).normalized;
         MainScene.Instance.ShakeCamera.ShakeOnce(4, 10, 0.1f, 0.5f, new Vector3(0.15f, 0.15f, 0.15f), new Vector3(1, 1, 1));
 
         AudioManager.Instance.PlaySound(DieSound);
@@ -203,7 +204,7 @@ public class Enemy : MonoBehaviour
             {
             return;
         }
-        if (m_bonuceSeq == null || m_bonuceSeq.IsComplete())
+        if (m_bonuceSeq == null || !m_bonuceSeq.IsActive())
         {
             m_bonuceSeq = DOTween.Sequence();
             var unit = Vector3.one;

@@ -87,7 +87,7 @@ public class HippoSDK : MonoBehaviour
     }
 
     /// <summary>
-    /// If the ad closes without a reward, no event fires and no reload is scheduled from here.
+    /// If the ad closes without a reward, no event fires; either way the next ad is loaded.
     /// </summary>
     void OnADClose()
     {
@@ -106,9 +106,9 @@ public class HippoSDK : MonoBehaviour
                     Singleton<GameEvent>.Instance.GameEvent_MoneyTimes.Invoke((int)m_params[0]);
                     break;
             }
-
-            MainScene.Instance.StartCoroutine(Co_DelayLoad());
         }
+
+        MainScene.Instance.StartCoroutine(Co_DelayLoad());
     }
 
     /// <summary>

@@ -66,6 +66,12 @@ public class Lightning : MonoBehaviour
 
     public void Destroy()
     {
+        // The ball forgets this bolt, so a later removal of its target does not despawn it again
+        // after the pool has handed it on.
+        if (m_master != null)
+        {
+            m_master.RemoveLightning(m_targetEnemy);
+        }
         m_master = null;
         m_targetEnemy = null;
         // Listeners are cleared so a pooled reuse does not call old handlers.

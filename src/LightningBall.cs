@@ -85,6 +85,10 @@ public class LightningBall : MonoBehaviour {
             m_enemyLightningDict.Remove(enemy);
         }
     }
+    public void RemoveLightning(Enemy enemy)
+    {
+        m_enemyLightningDict.Remove(enemy);
+    }
     void OnShockEnemy(Enemy enemy)
     {
         // Called every frame of contact, so scaling by frame time turns the damage into damage per

@@ -38,7 +38,8 @@ public class OrbitalMover : EnemyMover
     public override void CorrectUpDirect()
     {
         var centerDir=CenterPos-transform.position;
-        // The cross product gives the tangent, so the enemy faces along its orbit.
-        transform.up=Vector3.Cross(Vector3.forward,centerDir);
+        // The cross product gives the clockwise tangent; the direction turns it, so the enemy faces
+        // the way it goes round.
+        transform.up=-m_rotateDirect*Vector3.Cross(Vector3.forward,centerDir);
     }
 }

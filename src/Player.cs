@@ -180,12 +180,14 @@ public class Player : MonoBehaviour
         SetRotateFactor(1);
         ClearEnhancements();
         m_expContainer.Init();
-        // Assumes the launcher is a SplashLauncher. After SwitchLauncher to another type this cast
-        // yields null and the next line throws.
+        // Only a SplashLauncher has these; after SwitchLauncher to another type they are skipped.
         SplashLauncher splashLauncher = m_launcher as SplashLauncher;
-        splashLauncher.BulletCount = 1;
-        splashLauncher.DamageFactor = 1f;
-        splashLauncher.AngleBetween = 7;
+        if (splashLauncher != null)
+        {
+            splashLauncher.BulletCount = 1;
+            splashLauncher.DamageFactor = 1f;
+            splashLauncher.AngleBetween = 7;
+        }
         SwitchTurretModel(0);
         GetDifficultyBonus();
     }
@@ -430,6 +432,10 @@ public class Player : MonoBehaviour
         newLauncher.DamageFactor = this.m_launcher.DamageFactor;
         newLauncher.EmptyClipSound = this.m_launcher.EmptyClipSound;
         newLauncher.BulletAmmoConsumeList = this.m_launcher.BulletAmmoConsumeList;
+        newLauncher.TurretModelList = this.m_launcher.TurretModelList;
+        newLauncher.SetMaster(this);
+        // The new launcher fires from the model shown now.
+        newLauncher.SwitchTurretModel(newLauncher.TurretModelList.FindIndex(model => model.activeSelf));
         GameObject.Destroy(this.m_launcher);
         this.m_launcher = newLauncher;
     }

@@ -136,6 +136,9 @@ namespace DG.Tweening
         }
 
         public bool IsComplete() { return active && complete; }
+
+        /// <summary>False once killed, by Kill or on completion.</summary>
+        public bool IsActive() { return active; }
     }
 
     public class Tweener : Tween

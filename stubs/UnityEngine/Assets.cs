@@ -22,6 +22,7 @@ namespace UnityEngine
     public enum LineAlignment { View, TransformZ }
     public enum LineTextureMode { Stretch, Tile, DistributePerSegment, RepeatPerSegment }
     public enum MotionVectorGenerationMode { Camera, Object, ForceNoMotion }
+    public enum TextureFormat { RGBA32 = 4 }
 
     public partial class Texture : Object
     {
@@ -32,18 +33,32 @@ namespace UnityEngine
         public float mipMapBias;
     }
 
-    /// <summary>Raw data is width x height RGBA32 bytes.</summary>
+    /// <summary>Raw data is width x height RGBA32 bytes, the top mip level only; other data is refused.</summary>
     public partial class Texture2D : Texture
     {
         private byte[] m_data;
+        public TextureFormat format { get; private set; } = TextureFormat.RGBA32;
+        public int mipmapCount { get; private set; } = 1;
         public Texture2D(int width, int height)
+        {
+            Resize(width, height, TextureFormat.RGBA32, false);
+        }
+        public bool Resize(int width, int height, TextureFormat format, bool hasMipMap)
         {
             this.width = width;
             this.height = height;
+            this.format = format;
+            mipmapCount = hasMipMap ? 1 + (int)Math.Log2(Math.Max(1, Math.Max(width, height))) : 1;
             m_data = new byte[width * height * 4];
+            return true;
         }
         public byte[] GetRawTextureData() => (byte[])m_data.Clone();
-        public void LoadRawTextureData(byte[] data) { m_data = (byte[])data.Clone(); }
+        public void LoadRawTextureData(byte[] data)
+        {
+            if (data.Length != m_data.Length)
+                throw new ArgumentException("LoadRawTextureData: " + data.Length + " bytes do not fit a " + width + " x " + height + " texture");
+            m_data = (byte[])data.Clone();
+        }
         public void Apply() { }
     }
 

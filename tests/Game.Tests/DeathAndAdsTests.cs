@@ -193,9 +193,9 @@ public class DeathAndAdsTests
         Assert.Equal(900, w.Save.Money);
         Assert.True(Shown("Canvas/StageUI/Clear/bg/btnBonus"));
 
-        // A rewarded ad pays the extra share once.
-        w = Clear();
-        w.Do("wait 7");
+        // The next ad loads a second later; rewarded, it pays the extra share once.
+        SdkStandIn.CloseWithoutReward = false;
+        w.Do("wait 1.1");
         w.Do("click Canvas/StageUI/Clear/bg/btnBonus");
         w.Do("wait 0.3");
         Assert.Equal("600", Text("Canvas/StageUI/Clear/bg/money"));

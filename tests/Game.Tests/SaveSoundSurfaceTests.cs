@@ -197,6 +197,7 @@ public class SaveSoundSurfaceTests(ITestOutputHelper output)
                 output.WriteLine($"{read[i].GetType().Name}.{member}: written {before}, read {after}");
                 Assert.Equal(before, after);
             }
+        Assert.Equal((2, 1), (((Texture2D)read.Last()).width, ((Texture2D)read.Last()).height));
     }
 
     [Fact]
@@ -249,7 +250,7 @@ public class SaveSoundSurfaceTests(ITestOutputHelper output)
 
         Assert.Equal("True False False", string.Join(" ", new[] { new Vector3(3, 2, 0), new Vector3(100, 0, 0), new Vector3(0, 0, -20) }.Select(Camera.main.InFrustum)));
 
-        // A switched launcher keeps the old one's damage factor, ammo costs and clip.
+        // A switched launcher keeps the old one's damage factor, ammo costs and clip, and fires.
         w.Do(M + "btnContent/storyBtn");
         Launcher old = Turret.CurrentLauncher;
         old.DamageFactor = 1.25f;
@@ -257,6 +258,15 @@ public class SaveSoundSurfaceTests(ITestOutputHelper output)
         w.Do("wait 0.02");
         Launcher now = Turret.CurrentLauncher;
         Assert.Equal((false, 1.25f, old.BulletAmmoConsumeList, old.GetClip), (old != null, now.DamageFactor, now.BulletAmmoConsumeList, now.GetClip));
+        w.Do("tap");
+        Assert.NotEmpty(Layers.BulletLayer.GetComponentsInChildren<Bullet>());
+
+        // A turret switched to a plain Launcher still spawns whole next stage: the saved shield comes back.
+        Turret.SwitchLauncher("Launcher");
+        w.ClearStage(1);
+        Do(w, $"click {Clear}/btnBack", M + "btnContent/storyBtn");
+        Assert.IsNotType<SplashLauncher>(Turret.CurrentLauncher);
+        Assert.Contains("ShieldLayer EnergyShield", w.Screen());
     }
 
     [Fact]

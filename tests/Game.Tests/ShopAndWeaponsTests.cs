@@ -289,6 +289,21 @@ public class ShopAndWeaponsTests
             Assert.Equal(3, Lost(linked), 0);
             Assert.Equal(linked.transform.position, Bullets<LightningBoltPrefabScript>("Lightning").Single().Destination.transform.position);
         });
+        // Two balls on one enemy: the bolt that finds it killed by the other lets go at once, so
+        // the next bolt drawn from the pool keeps its own target.
+        Stage("LightningBall");
+        Enemy prey = Target(5 * Turret.CurrentLauncher.transform.up);
+        Do("tap");
+        Do("wait 0.1");
+        Do("tap");
+        for (int i = 0; i < 60 && Bullets<Lightning>("Lightning").Count(b => b.gameObject.activeSelf) < 2; i++)
+            Do("wait 0.0167");
+        prey.GetHPContainer.Damage(prey.GetHPContainer.HP - 0.01f);
+        Do("wait 0.0167");
+        Assert.False(prey.IsAlive);
+        Lightning next = Factory.Instantiate("Lightning", Vector3.zero, Quaternion.identity, Layers.BulletLayer).GetComponent<Lightning>();
+        Do("wait 0.0167");
+        Assert.True(next.gameObject.activeSelf);
         // The first target on the beam takes 4, one neighbour 60% of it, no more.
         FireAt("LaserLightning", "0.05", (d, p) => new[] { 6 * d, 6 * d + 3 * p, 6 * d - 3 * p, 12 * d }, t =>
         {

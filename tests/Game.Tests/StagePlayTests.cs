@@ -107,6 +107,7 @@ public class StagePlayTests
         Assert.Equal("0", Text(UI + ClipText));
         w.Do("wait 0.1");
         Assert.Equal("1", Text(UI + ClipText));
+        Assert.True(Math.Abs(icons.GetChild(0).localRotation.z) > 0.01f); // its icon wiggles again
         int flying = Layers.BulletLayer.GetComponentsInChildren<Bullet>().Length, empty = Played(w, "EmptyClip");
         w.Do("tap");
         Assert.Equal(flying, Layers.BulletLayer.GetComponentsInChildren<Bullet>().Length);
@@ -129,6 +130,11 @@ public class StagePlayTests
         Assert.Equal(2, big.GetHPContainer.HP);
         Assert.Equal("20", hpText.text);
         Assert.Equal(2f / 3, big.HPBar.transform.Find("Progress").GetComponent<UnityEngine.UI.Image>().fillAmount, 3);
+        // Each later hit bounces the body again.
+        w.Do("wait 0.5");
+        big.GetHPContainer.Damage(1);
+        w.Do("wait 0.05");
+        Assert.NotEqual(Vector3.one, big.transform.Find("body").localScale);
 
         // Past the screen's top edge (y 10) a hit does nothing.
         Enemy off = Spawn("EnemyNormal", null, 0, 10.6f);
@@ -168,6 +174,12 @@ public class StagePlayTests
         w.Do("wait 0.7");
         Assert.Equal("0", Text(UI + Stack));
         Assert.Equal(11, clip.CurrentClip);
+
+        // An enemy with no die effect still dies and leaves.
+        Enemy plain = Spawn("EnemyNormal", null, 8, -8);
+        plain.ExplosionEffectPrefabName = "";
+        plain.GetHPContainer.Kill();
+        Assert.False(plain.gameObject.activeSelf);
     }
 
     [Fact]
@@ -199,6 +211,8 @@ public class StagePlayTests
         w.Do(Story);
         EnemyCreator c = Creator;
         Enemy[] e = new EnemySite[] { c.RandomCircleSite, c.NearLineSite, c.OrbitalSite, c.FarLineSite, c.RandomCircleBlinkSite, c.StasisCircleSite }.Select(s => Spawn("EnemyNormal", s)).ToArray();
+        Enemy counter = Spawn("EnemyNormal", c.OrbitalSite);
+        counter.GetComponent<OrbitalMover>().IsClockwise = false;
         Vector3[] at = e.Select(one => one.transform.position).ToArray();
         Assert.Equal(14, at[0].magnitude, 2);
         Assert.Contains(at[1], c.NearLineSite.transform.Cast<Transform>().Select(t => t.position));
@@ -210,11 +224,15 @@ public class StagePlayTests
         Vector3[] now = e.Select(one => one.transform.position).ToArray();
         Near(new[] { now[0].magnitude, now[1].x, now[1].y, now[2].magnitude, now[3].x, now[3].y }, new[] { 13, at[1].x, at[1].y - 1, 7, at[3].x, at[3].y - 1 }, 0.05f);
         Assert.True(now[2].x > 0.8f);
+        // Each orbiter faces the way it goes round.
+        Assert.True(counter.transform.position.x < -0.8f);
+        Assert.True(Vector3.Dot(e[2].transform.up, now[2] - at[2]) > 0 && Vector3.Dot(counter.transform.up, counter.transform.position - at[2]) > 0);
         Assert.Equal(at[5], now[5]);
         // The blinker would be 6.8 away at 3.6 s; entering the blink site (7) sent it out to 10.
         w.Do("wait 3.1");
         Assert.InRange(e[4].transform.position.magnitude, 8, 10);
         foreach (int i in new[] { 0, 1, 2, 4 }) e[i].GetHPContainer.Kill();
+        counter.GetHPContainer.Kill();
         // The LineBoundary (y -15) takes the far line one, alive, before the Boundary (y -18).
         w.Do("wait 9");
         Assert.True(e[3].gameObject.activeSelf);
