@@ -34,10 +34,15 @@ public abstract class EnemyMover : MonoBehaviour
 
     }
     /// <summary>
-    /// Removes itself on despawn, so a reused enemy gets a fresh mover from its site.
+    /// Removes itself on despawn, so a reused enemy gets a fresh mover from its site; its stun
+    /// tween goes with it.
     /// </summary>
     protected virtual void OnDespawned()
     {
+        if (m_electricTweener != null)
+        {
+            m_electricTweener.Kill();
+        }
         Destroy(this);
     }
 

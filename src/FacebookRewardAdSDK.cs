@@ -26,7 +26,11 @@ public class FacebookRewardAdSDK : MonoBehaviour
 
     public void LoadAd()
     {
-        // Each call makes a new ad object and does not dispose the previous one.
+        // Each call makes a new ad object and disposes the previous one.
+        if (m_rewardedVideoAd != null)
+        {
+            m_rewardedVideoAd.Dispose();
+        }
         m_rewardedVideoAd = new RewardedVideoAd(PublisherID);
         // Register for ad events:
         m_rewardedVideoAd.Register(gameObject);

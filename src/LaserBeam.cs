@@ -15,9 +15,9 @@ public class LaserBeam : MonoBehaviour
         Vector3 pointB = m_line.GetPosition(1);
         float length = Vector3.Distance(pointA, pointB);
         // Repeats the texture once per TextureLengthScale units. A 12-unit beam at scale 3 tiles
-        // it 4 times. sharedMaterial changes every renderer using this material.
-        m_line.sharedMaterial.mainTextureScale = new Vector2(length/TextureLengthScale, 1);
+        // it 4 times. Each beam changes its own copy of the material.
+        m_line.material.mainTextureScale = new Vector2(length/TextureLengthScale, 1);
         // Offset keeps decreasing, which makes the texture scroll along the beam.
-        m_line.sharedMaterial.mainTextureOffset -= new Vector2(Time.deltaTime*TextureScrollSpeed, 0);
+        m_line.material.mainTextureOffset -= new Vector2(Time.deltaTime*TextureScrollSpeed, 0);
     }
 }

@@ -43,8 +43,8 @@ public class MainArea : PanelAreaBase
         if (isHavingData)
         {
             m_continueBtn.interactable = true;
-            // The interpolation inserts the literal 7, not a value read from the save.
-            m_continueText.SetText($"Continue: Stage {7}");
+            // The saved stage count, one-based.
+            m_continueText.SetText($"Continue: Stage {Singleton<PlayerSave>.Instance.GetGameSaveData().GameStages + 1}");
         }
         else
         {

@@ -152,12 +152,20 @@ public class Player : MonoBehaviour
 
         m_body = transform.Find("body");
 
-        // These global listeners are added once per instance and never removed, so they stay
-        // attached through pooled despawns.
+        // These global listeners are added once per instance and removed only when it is
+        // destroyed, so they stay attached through pooled despawns.
         Singleton<GameEvent>.Instance.GameEvent_EnemyDie.AddListener(OnEnemyDie);
         Singleton<GameEvent>.Instance.GameEvent_AdCancel.AddListener(OnDidDie);
         Singleton<GameEvent>.Instance.GameEvent_Recover.AddListener(OnDidRecover);
         Singleton<GameEvent>.Instance.GameEvent_StageStart.AddListener(OnStageStart);
+    }
+
+    void OnDestroy()
+    {
+        Singleton<GameEvent>.Instance.GameEvent_EnemyDie.RemoveListener(OnEnemyDie);
+        Singleton<GameEvent>.Instance.GameEvent_AdCancel.RemoveListener(OnDidDie);
+        Singleton<GameEvent>.Instance.GameEvent_Recover.RemoveListener(OnDidRecover);
+        Singleton<GameEvent>.Instance.GameEvent_StageStart.RemoveListener(OnStageStart);
     }
 
     void OnSpawned()

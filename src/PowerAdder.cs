@@ -52,8 +52,13 @@ public class PowerAdder : MonoBehaviour
         m_state = EState.Disabled;
         m_launcher = gameObject.GetComponent<Launcher>();
         // Subscribed once in Awake, not on spawn, so pooled reuse does not add duplicate
-        // listeners.
+        // listeners; removed when destroyed.
         Singleton<GameEvent>.Instance.GameEvent_UIOnPlayerEndCharge.AddListener(OnEndCharging);
+    }
+
+    private void OnDestroy()
+    {
+        Singleton<GameEvent>.Instance.GameEvent_UIOnPlayerEndCharge.RemoveListener(OnEndCharging);
     }
 
     private void OnSpawned()

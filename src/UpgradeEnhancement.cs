@@ -17,7 +17,7 @@ public class ClipSizeUpgradeEnhancement : UpgradeEnhancement
     {
         // Also shows the reload reduction: the first reload config's param times the reload
         // upgrade level.
-        string text = string.Format("Add ammo <color=#FFFF00>+{0}</color>. And <color=#FFFF00>-{1:0.0}s</color> reloading time.", GetLevel(), float.Parse(MainScene.Instance.EnhancementSetting.UpgradeReloadRateEnhancementConfig[0].UpgradeParams) * MainScene.Instance.EnhancementSetting.LevelDict[EnhancementSettingConfig.EEnhancementType.UpgradeReloadRate]);
+        string text = string.Format("Add ammo <color=#FFFF00>+{0}</color>. And <color=#FFFF00>-{1:0.0}s</color> reloading time.", int.Parse(m_param) * GetLevel(), float.Parse(MainScene.Instance.EnhancementSetting.UpgradeReloadRateEnhancementConfig[0].UpgradeParams) * MainScene.Instance.EnhancementSetting.LevelDict[EnhancementSettingConfig.EEnhancementType.UpgradeReloadRate]);
         return text;
     }
 

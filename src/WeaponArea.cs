@@ -214,7 +214,7 @@ public class WeaponArea : PanelAreaBase
         if (IsActive)
         {
             //创建新的敌人
-            int index = 0;
+            int index = -1;
             foreach (var se in m_fakeEnemyDict)
             {
                 if (se.Value == enemy)
@@ -227,7 +227,7 @@ public class WeaponArea : PanelAreaBase
             }
 
             // Removing after the loop avoids modifying the dictionary while enumerating it; with
-            // no match, key 0 is removed.
+            // no match, nothing is removed.
             m_fakeEnemyDict.Remove(index);
         }
     }

@@ -74,6 +74,16 @@ namespace UnityEngine
         public Color color = Color.white;
         public Vector2 mainTextureScale = Vector2.one;
         public Vector2 mainTextureOffset;
+
+        public Material() { }
+
+        public Material(Material source)
+        {
+            name = source.name + " (Instance)";
+            color = source.color;
+            mainTextureScale = source.mainTextureScale;
+            mainTextureOffset = source.mainTextureOffset;
+        }
     }
 
     [Serializable]
@@ -88,7 +98,13 @@ namespace UnityEngine
     public partial class Renderer : Component
     {
         public bool enabled = true;
-        public Material material = new Material();
+        private Material m_material;
+        /// <summary>The renderer's own copy of sharedMaterial, made when first read.</summary>
+        public Material material
+        {
+            get { return m_material ?? (m_material = new Material(sharedMaterial)); }
+            set { m_material = value; }
+        }
         public Material sharedMaterial = new Material();
         public Material[] materials = new Material[0], sharedMaterials = new Material[0];
         public ShadowCastingMode shadowCastingMode;

@@ -304,12 +304,11 @@ public class SaveSoundSurfaceTests(ITestOutputHelper output)
         Assert.False(smoke.gameObject.activeSelf);
 
         Do(w, Wp + "rightArrow", Wp + "rightArrow", Wp + "rightArrow");
-        Material beam = Active<LaserBeam>(bullets, "LaserBlue").GetComponent<LineRenderer>().sharedMaterial;
-        float offset = beam.mainTextureOffset.x;
+        LineRenderer line = Active<LaserBeam>(bullets, "LaserBlue").GetComponent<LineRenderer>();
+        float offset = line.material.mainTextureOffset.x;
         w.Do("wait 0.1");
-        // The clones share the prefab's material: each beam on it scrolls it, the last sets the tiling.
-        var lines = bullets.GetComponentsInChildren<LineRenderer>().Where(l => l.sharedMaterial == beam).ToArray();
-        Assert.Equal(offset - lines.Length * 6 * 8 * Host.FrameTime, beam.mainTextureOffset.x, 3);
-        Assert.Equal(Vector3.Distance(lines.Last().GetPosition(0), lines.Last().GetPosition(1)) / 3, beam.mainTextureScale.x, 3);
+        // Each beam scrolls and tiles its own copy of the material.
+        Assert.Equal(offset - 6 * 8 * Host.FrameTime, line.material.mainTextureOffset.x, 3);
+        Assert.Equal(Vector3.Distance(line.GetPosition(0), line.GetPosition(1)) / 3, line.material.mainTextureScale.x, 3);
     }
 }
