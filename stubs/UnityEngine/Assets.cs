@@ -19,10 +19,10 @@ namespace UnityEngine
     public enum VerticalWrapMode { Truncate, Overflow }
     public enum FilterMode { Point, Bilinear, Trilinear }
     public enum TextureWrapMode { Repeat, Clamp, Mirror, MirrorOnce }
+    public enum TextureFormat { RGBA32 = 4 }
     public enum LineAlignment { View, TransformZ }
     public enum LineTextureMode { Stretch, Tile, DistributePerSegment, RepeatPerSegment }
     public enum MotionVectorGenerationMode { Camera, Object, ForceNoMotion }
-    public enum TextureFormat { RGBA32 = 4 }
 
     public partial class Texture : Object
     {
