@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 using static World;
 
-/// <summary>J1 boot and menu, J17 the main menu panel.</summary>
+/// <summary>Boot and menu, the main menu panel.</summary>
 public class BootTests
 {
     [Fact]

@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using Xunit;
 using static World;
 
-/// <summary>J8 death and revive, J9 the summary bonus, J20 the SDK glue.</summary>
+/// <summary>Death and revive, the summary bonus, the SDK glue.</summary>
 public class DeathAndAdsTests
 {
     const string Story = "click Canvas/StageUI/Mode/btnContent/storyBtn";

@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 using static World;
 
-/// <summary>J14 the enemy kinds and J15 the bosses, met in a story stage from a save at their GameStages.</summary>
+/// <summary>The enemy kinds and the bosses, met in a story stage from a save at their GameStages.</summary>
 public class EnemyKindsTests
 {
     /// <summary>

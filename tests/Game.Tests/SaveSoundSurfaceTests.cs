@@ -14,7 +14,7 @@ using Xunit.Abstractions;
 using static World;
 using static EnhancementSettingConfig;
 
-// J18 save and load, J19 sound, J21 the Easy Save 2 converters, J22 the rest of the surface.
+// Save and load, sound, the Easy Save 2 converters, the rest of the surface.
 public class SaveSoundSurfaceTests(ITestOutputHelper output)
 {
     const string M = "click Canvas/StageUI/Mode/", Wp = "click Canvas/StageUI/Weapon/", Clear = "Canvas/StageUI/Clear/btnContent";

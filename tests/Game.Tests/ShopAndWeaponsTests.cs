@@ -8,7 +8,7 @@ using DigitalRuby.ThunderAndLightning;
 using static World;
 using EType = EnhancementSettingConfig.EEnhancementType;
 
-/// <summary>J4, J10-J13 and J16: charge, shop, arsenal, weapons, enhancements, survival.</summary>
+/// <summary>Charge, shop, arsenal, weapons, enhancements, survival.</summary>
 public class ShopAndWeaponsTests
 {
     const string Mode = "Canvas/StageUI/Mode/", Shop = Mode + "shopBG/", Arsenal = "Canvas/StageUI/Weapon/";
@@ -52,7 +52,7 @@ public class ShopAndWeaponsTests
     static float Lost(Enemy e) => (float)Math.Round(20 - e.GetHPContainer.HP, 3);
 
     [Fact]
-    public void J4_HeldFireballChargesAndFiresBiggerAndHarder()
+    public void HeldFireballChargesAndFiresBiggerAndHarder()
     {
         Stage("Fireball");
         // The Fireball a release fires after holding for seconds.
@@ -78,7 +78,7 @@ public class ShopAndWeaponsTests
     }
 
     [Fact]
-    public void J10_ShopTabsShowCostsAndABuyUpgradesTheNextStage()
+    public void ShopTabsShowCostsAndABuyUpgradesTheNextStage()
     {
         W = new World();
         foreach (var (tab, name, cost) in new[] { ("tabClipsize", "Clip Size", "200"), ("tabShield", "Shield", "400"), ("tabDamage", "Damage", "300") })
@@ -184,7 +184,7 @@ public class ShopAndWeaponsTests
     }
 
     [Fact]
-    public void J11_ArsenalBrowsesBuysEquipsAndTestFiresAtDummies()
+    public void ArsenalBrowsesBuysEquipsAndTestFiresAtDummies()
     {
         W = new World();
         Do("swipe " + Mode + "weaponGesture 0 -200");
@@ -260,7 +260,7 @@ public class ShopAndWeaponsTests
     }
 
     [Fact]
-    public void J12_EachOfTheEightWeaponsDoesWhatItsClassSays()
+    public void EachOfTheEightWeaponsDoesWhatItsClassSays()
     {
         FireAt("NormalBullet", "0.6", (d, p) => new[] { 6 * d }, t => Assert.Equal(1, Lost(t[0])));
         // AOE: 2 to both targets within Radius 3 of the hit, none to the far one.
@@ -323,7 +323,7 @@ public class ShopAndWeaponsTests
     }
 
     [Fact]
-    public void J13_ShieldKillsAndReturnsAfterCdLessUpgradeWavesStopOrBurn()
+    public void ShieldKillsAndReturnsAfterCdLessUpgradeWavesStopOrBurn()
     {
         // Two Shield upgrades (the second bought with just its cost): the shield is back 1 s sooner.
         W = Boot(d => d.Money = 400 + 585);
@@ -389,7 +389,7 @@ public class ShopAndWeaponsTests
     }
 
     [Fact]
-    public void J16_SurvivalAfterTheTransitionAndBonusStageAtGameStagesOne()
+    public void SurvivalAfterTheTransitionAndBonusStageAtGameStagesOne()
     {
         W = Boot(d => d.GameStages = 1);
         Click(Survival);

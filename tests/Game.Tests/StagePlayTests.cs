@@ -8,7 +8,7 @@ using static World;
 using Calc = EnemyWaveSetting.ECalculateType;
 using Cmp = EnemyWaveSetting.ECompareType;
 
-/// <summary>J2 tutorial, J3 fire and clip, J5 hit and kill, J6 waves and sites, J7 stage clear.</summary>
+/// <summary>Tutorial, fire and clip, hit and kill, waves and sites, stage clear.</summary>
 public class StagePlayTests
 {
     const string Story = "click Canvas/StageUI/Mode/btnContent/storyBtn", Hint = "click Canvas/StageUI/Guide/guide1", Clear = "click Canvas/StageUI/Clear/btnContent/";
