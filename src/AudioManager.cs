@@ -90,11 +90,11 @@ public class AudioManager : MonoBehaviour
         float volume = audioSet.Volume;
         // A ManualVolumeList entry for the same clip overrides the set's volume; the last match
         // wins.
-        foreach (var val in ManualVolumeList)
+        foreach (var manualSet in ManualVolumeList)
         {
-            if (val.Sound == audioSet.Sound)
+            if (manualSet.Sound == audioSet.Sound)
             {
-                volume = val.Volume;
+                volume = manualSet.Volume;
             }
         }
 

@@ -24,10 +24,10 @@ public class BossCarrier : Boss
     private IEnumerator Show()      // 顯示的方法
     {
         // Trails are cleared and disabled so the jump off-screen and back leaves no streak.
-        foreach (var tel in m_trailTran.GetComponentsInChildren<TrailRenderer>())
+        foreach (var trail in m_trailTran.GetComponentsInChildren<TrailRenderer>())
         {
-            tel.Clear();
-            tel.enabled = false;
+            trail.Clear();
+            trail.enabled = false;
         }
         Vector3 currentPos = transform.position;
         // Parks the boss off-screen until the show effect has played.
@@ -35,10 +35,10 @@ public class BossCarrier : Boss
         yield return new WaitForSeconds(CarrierSetting.ShowDelayAfterShowEffect);
         transform.position = currentPos;
         gameObject.GetComponent<EnemyMover>().CorrectUpDirect();
-        foreach (var tel in m_trailTran.GetComponentsInChildren<TrailRenderer>())
+        foreach (var trail in m_trailTran.GetComponentsInChildren<TrailRenderer>())
         {
-            tel.Clear();
-            tel.enabled = true;
+            trail.Clear();
+            trail.enabled = true;
         }
     }
     private IEnumerator StartSummon()

@@ -11,9 +11,9 @@ public class ButonSpriteChanger : MonoBehaviour {
 	}
 	public void ChangeButtonSprite(string key) {
 		// No break, so the last matching pair wins; no match changes nothing.
-		foreach (var x in ButtonSprite) {
-			if (x.Key == key)
-				m_button.image.TrySetSprite(x.Value);
+		foreach (var pair in ButtonSprite) {
+			if (pair.Key == key)
+				m_button.image.TrySetSprite(pair.Value);
 		}
 	}
 }

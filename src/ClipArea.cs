@@ -48,7 +48,7 @@ public class ClipArea : PanelAreaBase
         m_textColorTweener = null;
     }
 
-    public void SetClipText(int ammo, int direct, int max)
+    public void SetClipText(int ammo, int delta, int max)
     {
         m_clipText.SetText(ammo.ToString());
 
@@ -73,9 +73,9 @@ public class ClipArea : PanelAreaBase
         {
             // The prototype clip is a child too and may be switched on by this loop as one of the
             // icons.
-            bool activeSelf = m_clipContent.GetChild(i).gameObject.TrySetActive(i < ammo);
+            bool justShown = m_clipContent.GetChild(i).gameObject.TrySetActive(i < ammo);
 
-            if (activeSelf && i < ammo)
+            if (justShown && i < ammo)
             {
                 Transform tran = m_clipContent.GetChild(i);
 

@@ -40,11 +40,11 @@ public class DataGrid : MonoBehaviour
         DestroyData();
         foreach (var data in dataList)
         {
-            var temp = Instantiate(m_prototype, transform);
-            temp.gameObject.TrySetActive(true);
+            var itemTran = Instantiate(m_prototype, transform);
+            itemTran.gameObject.TrySetActive(true);
 
             ItemRenderer itemRenderer = System.Activator.CreateInstance(m_type) as ItemRenderer;
-            itemRenderer.SetTran(temp);
+            itemRenderer.SetTran(itemTran);
             itemRenderer.SetData(data);
 
             m_itemRendererList.Add(itemRenderer);

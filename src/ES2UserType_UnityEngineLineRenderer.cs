@@ -74,10 +74,10 @@ public class ES2UserType_UnityEngineLineRenderer : ES2Type
 		writer.Write(instance.lightProbeUsage);
 		
 		// The array is sized by positionCount, so a line with no points writes an empty array.
-		Vector3[] array = new Vector3[instance.positionCount];
-		instance.GetPositions(array);
+		Vector3[] positions = new Vector3[instance.positionCount];
+		instance.GetPositions(positions);
 		
-		writer.Write(array);
+		writer.Write(positions);
 	}
 	
 	public override object Read(ES2Reader reader)

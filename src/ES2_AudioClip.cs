@@ -14,15 +14,15 @@ public sealed class ES2_AudioClip : ES2Type
 		UnityEngine.AudioClip instance = (UnityEngine.AudioClip)data;
         writer.writer.Write((byte)5);
 		
-		float[] array = new float[instance.samples * instance.channels];
-		instance.GetData(array, 0);
+		float[] sampleData = new float[instance.samples * instance.channels];
+		instance.GetData(sampleData, 0);
 		
 		writer.writer.Write(instance.name);
 		writer.writer.Write(instance.samples);
 		writer.writer.Write(instance.channels);
 		writer.writer.Write(instance.frequency);
 		
-		writer.Write(array);
+		writer.Write(sampleData);
 	}
 	
 	public override object Read(ES2Reader reader){
@@ -52,9 +52,9 @@ public sealed class ES2_AudioClip : ES2Type
 				case 4:
 					instance = UnityEngine.AudioClip.Create(name, samples, channels, frequency, false);
 					
-					var array = reader.ReadArray<float>(new ES2_float());
+					var sampleData = reader.ReadArray<float>(new ES2_float());
 					
-					instance.SetData(array, 0);
+					instance.SetData(sampleData, 0);
 					
 					break;
 				default:

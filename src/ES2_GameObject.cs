@@ -16,20 +16,20 @@ public sealed class ES2_GameObject : ES2Type
 		
 		
 		var components = instance.GetComponents(typeof(UnityEngine.Component));
-		List<Component> components2 = new List<Component>();
+		List<Component> savedComponents = new List<Component>();
 		foreach (var comp in components)
 		{
 			var es2Type = ES2TypeManager.GetES2Type(comp.GetType());
 			if(es2Type != null)
-			components2.Add(comp);
+			savedComponents.Add(comp);
 		}
 		
 		
 		// The count comes first so Read knows how many hash-and-data pairs follow.
-		writer.Write(components2.Count);
+		writer.Write(savedComponents.Count);
 		
 		
-		foreach (var comp in components2)
+		foreach (var comp in savedComponents)
 		{
 			var type = ES2TypeManager.GetES2Type(comp.GetType());
 			writer.Write(type.hash);

@@ -13,8 +13,8 @@ public abstract class EnemySite:MonoBehaviour
      public EnemyMover GiveEnemyMover(Enemy enemy)
      {
           // The mover is set up first, then CheckIn plays the appear effect at the final position.
-          var mower=OnGiveEnemyMover(enemy);
+          var mover=OnGiveEnemyMover(enemy);
           enemy.CheckIn();
-          return mower;
+          return mover;
      }
 }

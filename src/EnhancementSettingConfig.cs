@@ -166,14 +166,14 @@ public class EnhancementSettingConfig
         {
             return new List<Enhancement>();
         }
-        var iconList = new List<Enhancement>();
+        var enhancementList = new List<Enhancement>();
         var dict = LevelDict;
         foreach (var item in list)
         {
             var level = LevelDict[item];
-            iconList.Add(GetEnhancement(item, isMaxLeveled ? level - 1 : level));
+            enhancementList.Add(GetEnhancement(item, isMaxLeveled ? level - 1 : level));
         }
-        return iconList;
+        return enhancementList;
     }
 
     /// <summary>

@@ -68,12 +68,12 @@ public class Laser : MonoBehaviour
             endColor.a = 1;
             l.startColor = startColor;
             l.endColor = endColor;
-            Color2 gradient = new Color2(startColor, endColor);
+            Color2 opaqueGradient = new Color2(startColor, endColor);
             startColor.a = 0;
             endColor.a = 0;
-            Color2 gradient2 = new Color2(startColor, endColor);
+            Color2 transparentGradient = new Color2(startColor, endColor);
             //设置结束后销毁
-            l.DOColor(gradient, gradient2, FadeTime).OnComplete(() =>
+            l.DOColor(opaqueGradient, transparentGradient, FadeTime).OnComplete(() =>
                 {
                     Factory.Destroy(transform);
                 }

@@ -28,8 +28,8 @@ public class LaserLightning : Laser
         RaycastHit2D hit = Physics2D.Raycast(firePos, shootDirect, 100.0f, 1 << CommonValue.Layer_Boundary);
         if(hit.collider != null)
         {
-            Vector2 flyPoint = firePos;
-            float flyDistance = (flyPoint - hit.point).magnitude;
+            Vector2 firePosV2 = firePos;
+            float flyDistance = (firePosV2 - hit.point).magnitude;
 
             RaycastHit2D targetHit = Physics2D.BoxCast(firePos, new Vector2(SeekTargetBoxWidth, SeekTargetBoxWidth), Vector3.SignedAngle(Vector3.right, shootDirect, Vector3.forward), shootDirect, flyDistance, 1 << CommonValue.Layer_Enemy);
             if (targetHit.collider != null)

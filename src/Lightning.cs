@@ -35,9 +35,9 @@ public class Lightning : MonoBehaviour
         Refresh();
     }
 
-    public void SetMaster(LightningBall bullet)
+    public void SetMaster(LightningBall lightningBall)
     {
-        m_master = bullet;
+        m_master = lightningBall;
     }
 
     void Refresh()

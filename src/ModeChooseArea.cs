@@ -222,13 +222,13 @@ public class ModeChooseArea : PanelAreaBase
 
     public void RefreshBtnText()
     {
-        int save = Singleton<PlayerSave>.Instance.GetGameSaveData().GameStages;
+        int savedStages = Singleton<PlayerSave>.Instance.GetGameSaveData().GameStages;
         // A saved stage count of 0 reads "New Journey"; otherwise the one-based stage, e.g. saved
         // 2 shows "Continue: Stage 3".
-        string str = save == 0
+        string str = savedStages == 0
             ? "New Journey"
             : "Continue: Stage " + (
-                MainScene.Instance.StageProgress.IsInBonusStage ? "Bonus" : (save + 1).ToString());
+                MainScene.Instance.StageProgress.IsInBonusStage ? "Bonus" : (savedStages + 1).ToString());
 
         m_continueText.SetText(str);
         m_suivivalText.SetText(str);

@@ -102,14 +102,14 @@ public class SplashLauncher : Launcher
 
             for (int i = 0; i < BulletCount; i++)
             {
-                Laser bullet = CreateALaser(laserName, i);
+                Laser laser = CreateALaser(laserName, i);
 
                 if (i == 0)
                 {
-                    returnLaser = bullet;
+                    returnLaser = laser;
                 }
 
-                if(bullet.IgnoreAdvancedLauncher)
+                if(laser.IgnoreAdvancedLauncher)
                 {
                     break;
                 }

@@ -75,8 +75,8 @@ public class WeaponArea : PanelAreaBase
         // the first only.
         foreach (var val in MainScene.Instance.EnhancementSetting.WeaponEnhancementConfig)
         {
-            BulletEnhancement go = new BulletEnhancement(val.WeaponName, val.WeaponType);
-            m_weaponEnhancement.Add(go);
+            BulletEnhancement enhancement = new BulletEnhancement(val.WeaponName, val.WeaponType);
+            m_weaponEnhancement.Add(enhancement);
         }
     }
 
@@ -158,9 +158,9 @@ public class WeaponArea : PanelAreaBase
     protected override void OnHide()
     {
         base.OnHide();
-        foreach (var se in m_fakeEnemyDict)
+        foreach (var pair in m_fakeEnemyDict)
         {
-            Factory.Destroy(se.Value.transform);
+            Factory.Destroy(pair.Value.transform);
         }
 
         m_fakeEnemyDict.Clear();
@@ -215,14 +215,14 @@ public class WeaponArea : PanelAreaBase
         {
             //创建新的敌人
             int index = -1;
-            foreach (var se in m_fakeEnemyDict)
+            foreach (var pair in m_fakeEnemyDict)
             {
-                if (se.Value == enemy)
+                if (pair.Value == enemy)
                 {
                     // Runs on the player so the delay survives this panel not being a
                     // MonoBehaviour.
-                    MainScene.Instance.CurrentPlayer.StartCoroutine(Co_DelayCreateEnemy(se.Key));
-                    index = se.Key;
+                    MainScene.Instance.CurrentPlayer.StartCoroutine(Co_DelayCreateEnemy(pair.Key));
+                    index = pair.Key;
                 }
             }
 
@@ -418,11 +418,11 @@ public class WeaponArea : PanelAreaBase
     //获取当前选中的武器价格
     private int GetWeaponPrice(string weaponName)
     {
-        foreach (var se in MainScene.Instance.EnhancementSetting.WeaponEnhancementConfig)
+        foreach (var config in MainScene.Instance.EnhancementSetting.WeaponEnhancementConfig)
         {
-            if (se.WeaponName == weaponName)
+            if (config.WeaponName == weaponName)
             {
-                return se.Price;
+                return config.Price;
             }
         }
 
@@ -432,11 +432,11 @@ public class WeaponArea : PanelAreaBase
 
     private Sprite GetWeaponIcon(string weaponName)
     {
-        foreach (var se in MainScene.Instance.EnhancementSetting.WeaponEnhancementConfig)
+        foreach (var config in MainScene.Instance.EnhancementSetting.WeaponEnhancementConfig)
         {
-            if (se.WeaponName == weaponName)
+            if (config.WeaponName == weaponName)
             {
-                return se.Icon;
+                return config.Icon;
             }
         }
 
