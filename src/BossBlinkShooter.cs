@@ -211,14 +211,14 @@ public class BlinkShooterAttackSetting
     // -----
     public IEnumerator Charging(Vector3 firePos)
     {
-        var point = Singleton<EffectManager>.Instance.ShowEffect(StartChargeEffect, firePos, Quaternion.identity);
+        Singleton<EffectManager>.Instance.ShowEffect(StartChargeEffect, firePos, Quaternion.identity);
         AudioManager.Instance.PlaySound(StartChargeSound);
         m_chargingEffect = Singleton<EffectManager>.Instance.ShowEffect(ChargingEffect, firePos, Quaternion.identity);
         AudioManager.Instance.PlaySound(ChargingSound);
         // EventOnChargeEnd fires only if the full ChargeTime passes without the coroutine being
         // stopped.
         yield return new WaitForSeconds(ChargeTime);
-        var shower = Singleton<EffectManager>.Instance.ShowEffect(EndChargeEffect, firePos, Quaternion.identity);
+        Singleton<EffectManager>.Instance.ShowEffect(EndChargeEffect, firePos, Quaternion.identity);
         AudioManager.Instance.PlaySound(EndChargeSound);
         EventOnChargeEnd.Invoke();
     }

@@ -155,7 +155,7 @@ public class PowerAdder : MonoBehaviour
 
         // Charge fraction, e.g. 0.55 s of 1.1 s gives 0.5; it is set only for the duration of
         // ReadyLaunch and reset to 0 after.
-        m_addingPowerFactor = Mathf.Clamp01((float)m_timer / (float)m_nowChargingWeapon.MaxChargeTime);
+        m_addingPowerFactor = Mathf.Clamp01(m_timer / m_nowChargingWeapon.MaxChargeTime);
         m_launcher.ReadyLaunch(m_nowChargingWeaponType, m_nowChargingWeapon.NeedChargeWeaponName);
         ClearAddingEffect();
         m_state = EState.Idle;

@@ -17,8 +17,7 @@ public class ClipSizeUpgradeEnhancement : UpgradeEnhancement
     {
         // Also shows the reload reduction: the first reload config's param times the reload
         // upgrade level.
-        string text = string.Format("Add ammo <color=#FFFF00>+{0}</color>. And <color=#FFFF00>-{1:0.0}s</color> reloading time.", int.Parse(m_param) * GetLevel(), float.Parse(MainScene.Instance.EnhancementSetting.UpgradeReloadRateEnhancementConfig[0].UpgradeParams) * MainScene.Instance.EnhancementSetting.LevelDict[EnhancementSettingConfig.EEnhancementType.UpgradeReloadRate]);
-        return text;
+        return string.Format("Add ammo <color=#FFFF00>+{0}</color>. And <color=#FFFF00>-{1:0.0}s</color> reloading time.", int.Parse(m_param) * GetLevel(), float.Parse(MainScene.Instance.EnhancementSetting.UpgradeReloadRateEnhancementConfig[0].UpgradeParams) * MainScene.Instance.EnhancementSetting.LevelDict[EnhancementSettingConfig.EEnhancementType.UpgradeReloadRate]);
     }
 
     protected override string OnGetEffect()
@@ -53,8 +52,7 @@ public class DamageUpgradeEnhancement : UpgradeEnhancement
     protected override string OnGetDesc()
     {
         // Damage percent is param times level times 100, e.g. 0.1 at level 2 shows +20%.
-        string text = string.Format("Damage <color=#FFFF00>+{0}%</color>. And <color=#FFFF00>+{1}</color> extra bullets per shot.", float.Parse(m_param) * GetLevel() * 100, MainScene.Instance.EnhancementSetting.LevelDict[EnhancementSettingConfig.EEnhancementType.Launcher]);
-        return text;
+        return string.Format("Damage <color=#FFFF00>+{0}%</color>. And <color=#FFFF00>+{1}</color> extra bullets per shot.", float.Parse(m_param) * GetLevel() * 100, MainScene.Instance.EnhancementSetting.LevelDict[EnhancementSettingConfig.EEnhancementType.Launcher]);
     }
 
     protected override string OnGetEffect()
@@ -120,8 +118,7 @@ public class ShieldUpgradeEnhancement : UpgradeEnhancement
 
     protected override string OnGetDesc()
     {
-        string text = string.Format("<color=#FFFF00>-{0:0.0}s</color> shield CD. And <color=#FFFF00>+{1}</color> shield HP.", float.Parse(m_param) * GetLevel(), MainScene.Instance.EnhancementSetting.LevelDict[EnhancementSettingConfig.EEnhancementType.Shield]);
-        return text;
+        return string.Format("<color=#FFFF00>-{0:0.0}s</color> shield CD. And <color=#FFFF00>+{1}</color> shield HP.", float.Parse(m_param) * GetLevel(), MainScene.Instance.EnhancementSetting.LevelDict[EnhancementSettingConfig.EEnhancementType.Shield]);
     }
 
     protected override string OnGetEffect()
