@@ -17,7 +17,7 @@ public class BossCarrier : Boss
     {
         Singleton<EffectManager>.Instance.ShowEffect(ShowEffect, transform.position, Quaternion.identity, MainScene.Instance.LayerSetting.EffectLayer);
         AudioManager.Instance.PlaySound(ShowSound);
-        // Both coroutines run until the object is disabled or despawned.
+        // The summon loop runs until the object is disabled or despawned.
         StartCoroutine(Show());
         StartCoroutine(StartSummon());
     }

@@ -90,7 +90,7 @@ public class ModeChooseArea : PanelAreaBase
 
         MainScene.Instance.PaopaoCamera.gameObject.TrySetActive(true);
 
-        // The shop opens on its default tab with Buy following the money now.
+        // The shop opens on its default tab, so Buy reflects the current money.
         m_shopArea.SetDescDamage();
 
         GameSaveData gameSaveData = Singleton<PlayerSave>.Instance.GetGameSaveData();

@@ -213,8 +213,8 @@ public class ModeShopArea
             var data = Singleton<PlayerSave>.Instance.GetGameSaveData();
             data.EnhanceLevel++;
             UMengSDK.Instance.SetUserLevel(data.EnhanceLevel);
-            // The second main-menu visit marks the upgrade tutorial done and advances the count so
-            // it fires only once.
+            // During guide step 3 (MainMenuCount 2) a purchase marks the upgrade tutorial done and
+            // advances the count so it fires only once.
             if(data.MainMenuCount == 2)
             {
                 Singleton<GameEvent>.Instance.GameEvent_Guide_Upgrade_Over.Invoke();
