@@ -8,7 +8,7 @@ public class EffectManager : Singleton<EffectManager>
     public GameObject ShowEffect(string effectName, Vector3 pos, Quaternion rot, Transform parent = null)
     {
         // The name is a pool key; empty or null means no effect and returns null.
-        if (string.IsNullOrEmpty(effectName) || effectName == string.Empty)
+        if (string.IsNullOrEmpty(effectName))
         {
             return null;
         }

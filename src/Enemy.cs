@@ -63,7 +63,7 @@ public class Enemy : MonoBehaviour
     protected virtual void OnSpawned()
     {
         MainScene.Instance.EnemyCreator.AddEnemy(this);
-        if (!string.IsNullOrEmpty(HPBarPrefabName) && HPBarPrefabName != string.Empty)
+        if (!string.IsNullOrEmpty(HPBarPrefabName))
         {
             m_hpbar = Factory.Instantiate(HPBarPrefabName,
             Vector3.zero, Quaternion.Euler(0, 0, 90), MainScene.Instance.LayerSetting.WorldCanvas)

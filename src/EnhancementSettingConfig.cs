@@ -167,7 +167,6 @@ public class EnhancementSettingConfig
             return new List<Enhancement>();
         }
         var enhancementList = new List<Enhancement>();
-        var dict = LevelDict;
         foreach (var item in list)
         {
             var level = LevelDict[item];

@@ -110,7 +110,7 @@ public class ProgressArea : PanelAreaBase
 
         string title = wave.WaveTitle;
 
-        if (string.IsNullOrEmpty(title) || title == string.Empty)
+        if (string.IsNullOrEmpty(title))
         {
             return;
         }
